@@ -1,0 +1,14 @@
+namespace mayhem
+{
+    /// <summary>
+    /// Holds one message string; it starts empty, never null.
+    /// </summary>
+    public class MessageRelay
+    {
+        public string Message = "";
+
+       
+
+
+    }
+}
