@@ -78,6 +78,8 @@ namespace MapEditor
         public void update(GameTime gameTime, Camera3 camera3, GraphicsDevice gr)
         {
             data.Update(gameTime);
+            // The mouse path runs first: the pad path also records the mouse state it compares with.
+            updateCameraMouseKey((float)gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
             updateCameraGamepad((float)gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
             // The height argument is given the viewport width; updatePicker does not use either
             // value.
@@ -86,7 +88,7 @@ namespace MapEditor
 
 
         /// <summary>
-        /// Keyboard-and-mouse control. It is not called from update, which uses gamepad control.
+        /// Keyboard-and-mouse control. update calls it beside the gamepad control.
         /// </summary>
         public void updateCameraMouseKey(float elapsed, Camera3 camera3)
         {

@@ -37,6 +37,13 @@ namespace MapEditor
         public int NUM_VERTICES = 0;
         public bool IsInitialized = false;
 
+        /// <summary>
+        /// Used by XmlSerializer when a level is read; it builds no graphics objects.
+        /// </summary>
+        public GroundLevel()
+        {
+        }
+
         public GroundLevel(GraphicsDevice gr)
         {
             lightSettings = new LightSettings();

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using System;
 using System.IO;
 
 namespace MapEditor
@@ -8,11 +9,21 @@ namespace MapEditor
     /// </summary>
     public class SerializationHelper
     {
+        /// <summary>
+        /// level1.xml in the current user's Documents folder, which is made if missing.
+        /// </summary>
+        public static string LevelPath()
+        {
+            string documents = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents");
+            Directory.CreateDirectory(documents);
+            return Path.Combine(documents, "level1.xml");
+        }
+
         public static void SerializeToXML(Level level)
         {
             // XmlSerializer writes public fields only; those marked XmlIgnore are skipped.
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
-            TextWriter writer = new StreamWriter(@"C:\Users\zenmenix\Documents\level1.xml");
+            TextWriter writer = new StreamWriter(LevelPath());
             serializer.Serialize(writer, level);
             // If Serialize throws, the writer is not closed.
             writer.Close();
@@ -21,7 +32,7 @@ namespace MapEditor
         public static Level DeserializeFromXML()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
-            TextReader reader = new StreamReader(@"C:\Users\zenmenix\Documents\level1.xml");
+            TextReader reader = new StreamReader(LevelPath());
             Level rez = (Level)serializer.Deserialize(reader);
             reader.Close();
             return rez;

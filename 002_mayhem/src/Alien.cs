@@ -4,11 +4,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
 using TechCraftEngine.WorldEngine;
 
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

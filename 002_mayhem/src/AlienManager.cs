@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {
@@ -104,7 +104,7 @@ namespace mayhem
                     for (int p = 0; p < particles; p++)
                     {
                         ParticleSystemManager.particleSystems[ParticleSystemType.BLOOD].AddParticle(aliens[i].HeadPosition, Constants.Offsets[random.Next(offsetLength)]);
-                        ParticleSystemManager.particleSystems[ParticleSystemType.PORTAL].AddParticle(aliens[i].HeadPosition, Vector3.Zero);
+                        ParticleSystemManager.particleSystems[ParticleSystemType.ShipPortal].AddParticle(aliens[i].HeadPosition, Vector3.Zero);
                     }
                     
                     aliensToRemove.Add(aliens[i]);               

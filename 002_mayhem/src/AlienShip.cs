@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {
@@ -193,9 +193,9 @@ namespace mayhem
 
         public void Draw(GameTime gameTime, Matrix view, Matrix projection)
         {
-            ParticleSystemManager.particleSystems[ParticleSystemType.PORTAL].AddParticle(Position + PORTAL_OFFSET, Vector3.Zero);
+            ParticleSystemManager.particleSystems[ParticleSystemType.ShipPortal].AddParticle(Position + PORTAL_OFFSET, Vector3.Zero);
             
-            ParticleSystemManager.particleSystems[ParticleSystemType.THRUSTER].AddParticle(Position + thrusterRotation, Vector3.Zero);
+            ParticleSystemManager.particleSystems[ParticleSystemType.ShipThruster].AddParticle(Position + thrusterRotation, Vector3.Zero);
 
             // Scale, then yaw including the flip, then translation, so the model turns around its
             // own origin.

@@ -1,6 +1,5 @@
 using System;
 using TechCraftEngine.WorldEngine;
-using com.obmefen.axe.maps;
 
 namespace mayhem
 {

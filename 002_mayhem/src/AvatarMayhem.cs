@@ -1,8 +1,5 @@
 using System;
-using Axe;
-using Axe.Remote;
 using MapEditor;
-using AvatarViewer;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -11,7 +8,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using TechCraftEngine;
 using Microsoft.Xna.Framework.Net;
 using TechCraftEngine.WorldEngine;
-using Microsoft.Xna.Framework.Storage;
 
 namespace mayhem 
 {

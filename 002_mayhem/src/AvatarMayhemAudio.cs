@@ -44,15 +44,16 @@ namespace mayhem
         public static readonly Audio Rock = new Audio("Audio\\rock", 350);
 
         /**
+         * Audio Queues
+         */
+        public static readonly AudioQueue FootstepsQueue = new AudioQueue(Footstep1, Footstep2, Footstep3, Footstep4);
+
+        /**
          * Audio Contexts
          */
         public static readonly AudioContext ContextMenu = new AudioContext(MenuMove, MenuSelect);
         public static readonly AudioContext ContextPlayer = new AudioContext(JetpackEngine, JetpackBeep, JetpackExausted, Footstep1, Footstep2, Footstep3, Footstep4, FootstepsQueue, BombExplosion, SpaceBall, Splat, Hammer, Whoosh, Moltov,Rock);
 
-        /**
-         * Audio Queues
-         */
-        public static readonly AudioQueue FootstepsQueue = new AudioQueue(Footstep1, Footstep2, Footstep3, Footstep4);
 
         /**
          * Repeatable Sounds

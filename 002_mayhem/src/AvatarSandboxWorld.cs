@@ -4,15 +4,12 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Net;
 
 using TechCraftEngine;
 using TechCraftEngine.WorldEngine;
-using TechCraftEngine.Rendering;
-using TechCraftEngine.Rendering.Interfaces;
 
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem {
     /// <summary>
@@ -148,7 +145,7 @@ namespace mayhem {
 						AvatarMayhemGame.controllingPlayer.PlayAnimation(PlayerAnimationType.Faint);
 						
 						if (AvatarMayhemGame.getInstance().onlinePlay) {
-							AvatarMayhemGame.getInstance().psm.messages.Add(MessageTypes.Fragged);
+							AvatarMayhemGame.getInstance().psm.messages.Add(Constants.PLAYER_FRAGGED);
 						}
 					}
 

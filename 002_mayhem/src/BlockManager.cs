@@ -30,7 +30,7 @@ namespace mayhem
         public void Build(Vector3 position, int type, TechCraftEngine.WorldEngine.World blockWorld, bool writeToNetworkIfOnline)
         {
             blockWorld.AddBlock((int)position.X, (int)position.Y, (int)position.Z, (TechCraftEngine.WorldEngine.BlockType)type);
-            com.obmefen.axe.AudioManager.Play(AvatarMayhemAudio.Hammer, 2);
+            com.dreamwagon.axe.AudioManager.Play(AvatarMayhemAudio.Hammer, 2);
             // random.Next has an exclusive upper bound, so this spawns 2 to 7 particles.
             int repeat = random.Next(2, 8);
             int len = Constants.Offsets.Length;

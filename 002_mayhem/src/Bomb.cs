@@ -38,7 +38,7 @@ namespace mayhem
             Vector3 pos = Vector3.Transform( fuseOffset, cf ); //transform the tip of the object
             // A smoke particle is added on every draw, so the fuse smokes for as long as the bomb
             // is drawn.
-            ParticleSystemManager.particleSystems[ParticleSystemType.Smoke].AddParticle( pos, Vector3.Zero );
+            ParticleSystemManager.particleSystems[ParticleSystemType.Dust].AddParticle( pos, Vector3.Zero );
             base.Draw( gameTime, player, view, projection ); //also draw the model
         }
     }

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TechCraftEngine.WorldEngine;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem {
 	/// <summary>
@@ -79,7 +79,7 @@ namespace mayhem {
 				int random_particles = random.Next(12, 50);
 				
 				for (int i = 0; i < random_particles; i++) {
-					ParticleSystemManager.particleSystems[ParticleSystemType.FireExplosion].AddParticle(Position, Vector3.Zero);
+					ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
 				}
 
 				AudioManager.Play(AvatarMayhemAudio.BombExplosion, 2);

@@ -1,5 +1,5 @@
 using System;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using TechCraftEngine.WorldEngine;
@@ -93,11 +93,11 @@ namespace mayhem
                 // slightly shrunk, so the two outlines do not overlap.
                 bounds.Set(blockSelected.X, blockSelected.Y, blockSelected.X + 1, blockSelected.Y + 1, blockSelected.Z, blockSelected.Z + 1);
                 bounds.expand(0.05f, 0.05f, 0.05f);
-                GraphicsHelper.drawBound(gr, bounds, basicEffect, drawColor);
+                com.dreamwagon.axe.GraphicsHelper.drawBound(gr, bounds, basicEffect, drawColor);
 
                 bounds.Set(blockPrevious.X, blockPrevious.Y, blockPrevious.X + 1, blockPrevious.Y + 1, blockPrevious.Z, blockPrevious.Z + 1);
                 bounds.expand(-0.05f, -0.05f, -0.05f);
-                GraphicsHelper.drawBound(gr, bounds, basicEffect, drawColor);
+                com.dreamwagon.axe.GraphicsHelper.drawBound(gr, bounds, basicEffect, drawColor);
             }
 
             //Draw Block Selection HUD
@@ -117,13 +117,13 @@ namespace mayhem
 
             if(AvatarMayhemGame.DEBUG_MODE)
             {
-                GraphicsHelper.drawBound(gr, AvatarMayhemGame.controllingPlayer.collisionBox, basicEffect, Color.White);
+                com.dreamwagon.axe.GraphicsHelper.drawBound(gr, AvatarMayhemGame.controllingPlayer.collisionBox, basicEffect, Color.White);
                 if (AvatarMayhemGame.getInstance().sessionSettings.gameType == GameType.CityDefense)
                 {
                     AlienManager m = AvatarMayhemGame.getInstance().sandbox.alienManager;             
                     foreach (AlienShip ship in AlienManager.ships)
                     {
-                        GraphicsHelper.drawBound(gr, ship.collisionBox, basicEffect, Color.White);
+                        com.dreamwagon.axe.GraphicsHelper.drawBound(gr, ship.collisionBox, basicEffect, Color.White);
                     }
                 }
 

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using TechCraftEngine;
 using TechCraftEngine.Particles;
 using Microsoft.Xna.Framework.Content;
 

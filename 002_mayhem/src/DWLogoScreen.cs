@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

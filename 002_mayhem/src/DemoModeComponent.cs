@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using TechCraftEngine;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Microsoft.Xna.Framework.GamerServices;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

@@ -25,7 +25,7 @@ namespace mayhem
 
             // Emits one energy particle at the bone every draw call, so the emission rate follows
             // the frame rate.
-            ParticleSystemManager.particleSystems[ParticleSystemType.ENERGY].AddParticle(energyPosition, Vector3.Zero);
+            ParticleSystemManager.particleSystems[ParticleSystemType.EnergyBlast].AddParticle(energyPosition, Vector3.Zero);
 
             base.Draw(gameTime, player, view, projection);
         }

@@ -24,13 +24,13 @@ namespace mayhem
         }
 
         /// <summary>
-        /// random is reached through the MayhemBuilder type, so this reseeds the Random every
+        /// r is reached through the MayhemBuilder type, so this reseeds the Random every
         /// builder shares, not just this one.
         /// </summary>
         public override void setSeed(int seed)
         {
-            k_seed = seed;
-            MayhemBuilder.random = new Random(seed);
+            k = seed;
+            MayhemBuilder.r = new Random(seed);
 
         }
 

@@ -1,8 +1,7 @@
 using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using com.obmefen.axe;
-using com.obmefen.axe.core.cameras;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

@@ -14,6 +14,11 @@ namespace mayhem
     /// </summary>
     public class Item
     {
+        /// <summary>
+        /// The held items in PlayerEquipState's order, so an equip state indexes its item's icon.
+        /// </summary>
+        public enum ItemType { Hammer, Rock, Bottle, Bomb, Energy }
+
         public float Scale;
         public Matrix WorldRotation = Matrix.Identity;
         public Matrix World = Matrix.Identity;

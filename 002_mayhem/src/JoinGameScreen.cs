@@ -4,7 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {
@@ -99,9 +99,9 @@ namespace mayhem
                 ((GameComponent)ScreenManager).Game.Components.Remove(AvatarMayhemGame.getInstance().sandbox);
                  // The Contains checks keep the main menu and the message from being added twice.
                  if (!this.ScreenManager.GetScreens().Contains((GameScreen)AvatarMayhemGame.getInstance().mainMenuScreen))
-                        this.ScreenManager.AddScreen((GameScreen)AvatarMayhemGame.getInstance().mainMenuScreen, (PlayerIndex?)null);
+                        this.ScreenManager.AddScreen((GameScreen)AvatarMayhemGame.getInstance().mainMenuScreen);
                  if (!this.ScreenManager.GetScreens().Contains((GameScreen)messageScreen))
-                     this.ScreenManager.AddScreen((GameScreen)messageScreen, (PlayerIndex?)null);
+                     this.ScreenManager.AddScreen((GameScreen)messageScreen);
             }
         }
 

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 using Microsoft.Xna.Framework.GamerServices;
 #endregion
 
@@ -41,7 +41,7 @@ namespace mayhem
         /// Runs from 40 to 255 with a ping-pong curve over 1.2 time units. Its value becomes the
         /// alpha of the press-start prompt.
         /// </summary>
-        com.obmefen.axe.Tween pressStartTween = new Tween(40, 255, 1.2f, new Function(Function.PingPong));
+        com.dreamwagon.axe.Tween pressStartTween = new Tween(40, 255, 1.2f, new Function(Function.PingPong));
         /// <summary>
         /// An alpha of 80 holds only until the first PressStart update overwrites it from the
         /// tween.
@@ -74,7 +74,7 @@ namespace mayhem
             // Create our menu entries.
             //
             singlePlayerEntry = new MenuEntry("Offline Game", menuEntryCounter++);
-            singlePlayerEntry.Font = com.obmefen.axe.Fonts.Orion36;
+            singlePlayerEntry.Font = Fonts.Orion36;
             // LoadContent replaces every entry position with a centred column, so these
             // constructor positions never reach the screen.
             singlePlayerEntry.Position = new Vector2(500, 0);
@@ -83,28 +83,28 @@ namespace mayhem
             MenuEntries.Add(singlePlayerEntry);
 
             multiPlayerEntry = new MenuEntry("Online Game ", menuEntryCounter++);
-            multiPlayerEntry.Font = com.obmefen.axe.Fonts.Orion36;
+            multiPlayerEntry.Font = Fonts.Orion36;
             multiPlayerEntry.Position = new Vector2(500, 50);
             multiPlayerEntry.Selected += MultiPlayerSelected;
             multiPlayerEntry.SelectedTextColor = Color.SkyBlue;
             MenuEntries.Add(multiPlayerEntry);
 
             optionsEntry = new MenuEntry("Options", menuEntryCounter++);
-            optionsEntry.Font = com.obmefen.axe.Fonts.Orion36;
+            optionsEntry.Font = Fonts.Orion36;
             optionsEntry.Position = new Vector2(500, 50);
             optionsEntry.Selected += OptionsSelected;
             optionsEntry.SelectedTextColor = Color.SkyBlue;
             MenuEntries.Add(optionsEntry);
 
             creditsEntry = new MenuEntry("Credits", menuEntryCounter++);
-            creditsEntry.Font = com.obmefen.axe.Fonts.Orion36;
+            creditsEntry.Font = Fonts.Orion36;
             creditsEntry.Position = new Vector2(500, 50);
             creditsEntry.Selected += CreditsSelected;
             creditsEntry.SelectedTextColor = Color.SkyBlue;
             MenuEntries.Add(creditsEntry);
 
             quitEntry = new MenuEntry("Quit", menuEntryCounter++);
-            quitEntry.Font = com.obmefen.axe.Fonts.Orion36;
+            quitEntry.Font = Fonts.Orion36;
             quitEntry.Position = new Vector2(500, 50);
             quitEntry.SelectedTextColor = Color.SkyBlue;
             quitEntry.Selected += new EventHandler<MenuEntrySelectedEventArgs>(ExitGame);

@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

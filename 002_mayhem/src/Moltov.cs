@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using TechCraftEngine.ModelFactory;
 using Microsoft.Xna.Framework.Audio;
 using TechCraftEngine.Particles;
 using TechCraftEngine.WorldEngine;

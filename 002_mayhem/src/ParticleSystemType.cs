@@ -1,4 +1,3 @@
-using Axe;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -21,6 +20,13 @@ namespace mayhem
         ShipPortal,
         ShipThruster,
         AlienEnergy,
-        Stars
+        Stars,
+        ShipTeleport,
+        Trail,
+        MoltovTrail,
+        Robosmoke,
+        DarkBeamIn,
+        BLOOD,
+        WobbleSledge
     }
 }

@@ -1,4 +1,4 @@
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;

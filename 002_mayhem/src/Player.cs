@@ -163,7 +163,7 @@ namespace mayhem
 
             uninteruptableAnimations.Add( PlayerAnimationType.SwingHammer, swingHammerTween );
             uninteruptableAnimations.Add( PlayerAnimationType.Throw ,throwTween );
-            uninteruptableAnimations.Add( PlayerAnimationType.Fragged , fragTween);
+            uninteruptableAnimations.Add( PlayerAnimationType.Faint , fragTween);
 
             flyRunAnimationTween = new Tween ( 0, 1, throwTriggerTime );
   
@@ -422,8 +422,8 @@ namespace mayhem
 
             if ( isFlying )
             {
-                ParticleSystemManager.particleSystems [ ParticleSystemType.Fire ].AddParticle ( Position + smokeLeftEngineOffset, smokeTrailVelocity );
-                ParticleSystemManager.particleSystems [ ParticleSystemType.Fire ].AddParticle ( Position + smokeRightEngineOffset, smokeTrailVelocity );
+                ParticleSystemManager.particleSystems [ ParticleSystemType.JetpackTrail ].AddParticle ( Position + smokeLeftEngineOffset, smokeTrailVelocity );
+                ParticleSystemManager.particleSystems [ ParticleSystemType.JetpackTrail ].AddParticle ( Position + smokeRightEngineOffset, smokeTrailVelocity );
             }
                
         }
@@ -638,7 +638,7 @@ namespace mayhem
             int particlecount = random.Next ( 16, 36 );
             for ( int i = 0; i < particlecount; i++ )
             {
-               ParticleSystemManager.particleSystems [ ParticleSystemType.Star ].AddParticle ( HeadPosition, Vector3.Zero ); 
+               ParticleSystemManager.particleSystems [ ParticleSystemType.Stars ].AddParticle ( HeadPosition, Vector3.Zero ); 
             }
         }
 

@@ -138,6 +138,8 @@ namespace mayhem {
             mainMenuScreen = new MainMenuScreen();
             screenManager.AddScreen(mainMenuScreen);            
             Components.Add(screenManager);
+            // Drawn after the world, so the trial caption stays on top.
+            Components.Add(new DemoModeComponent(this) { DrawOrder = 1 });
 
             Microsoft.Xna.Framework.GamerServices.SignedInGamer.SignedIn += SignedInGamerEvent;
             Microsoft.Xna.Framework.GamerServices.SignedInGamer.SignedOut += SignedOutGamerEvent;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TechCraftEngine.WorldEngine;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {

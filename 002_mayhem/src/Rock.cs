@@ -1,4 +1,3 @@
-using TechCraftEngine.ModelFactory;
 using TechCraftEngine.WorldEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

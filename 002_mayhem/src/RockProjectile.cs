@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using TechCraftEngine.WorldEngine;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {
@@ -57,7 +57,7 @@ namespace mayhem
                 int count = random.Next(10, 50);
                 for (int i = 0; i < count; i++)
                 {
-                    ParticleSystemManager.particleSystems[ParticleSystemType.Rubble].AddParticle(Position, Vector3.Zero);
+                    ParticleSystemManager.particleSystems[ParticleSystemType.BuildingFragments].AddParticle(Position, Vector3.Zero);
                 }
                 AudioManager.Play(AvatarMayhemAudio.Rock, 2);
             }

@@ -8,8 +8,6 @@ using Microsoft.Xna.Framework.Input;
 
 
 using TechCraftEngine;
-using TechCraftEngine.Animations;
-using TechCraftEngine.ScreenManagement;
 
 namespace mayhem
 {

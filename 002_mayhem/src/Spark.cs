@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using TechCraftEngine;
 using TechCraftEngine.Particles;
-using com.obmefen.axe;
+using com.dreamwagon.axe;
 
 namespace mayhem
 {
