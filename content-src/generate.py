@@ -189,7 +189,7 @@ def main():
     # Screens and menus.
     flat('UI/Menu/AvatarMayhemLogo', 560, 160, (230, 120, 30, 255))
     flat('UI/Menu/screenBG', 720, 420, (20, 40, 80, 200))
-    flat('UI/darkness', 4, 4, (0, 0, 0, 255))
+    flat('UI/darkness', 8, 8, (0, 0, 0, 255))
     flat('UI/Controls', full, 720, (50, 50, 60, 255))
     flat('UI/Menu/menuBG', full, 720, (40, 90, 140, 255))
     flat('UI/Menu/menuBGAlien', full, 720, (70, 40, 110, 255))

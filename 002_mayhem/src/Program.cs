@@ -68,6 +68,8 @@ namespace mayhem {
         public int WorldGenSeed;
 
         public AvatarSandboxWorld sandbox;
+        /// <summary>A world the builder thread has finished, for the game thread to show.</summary>
+        public volatile AvatarSandboxWorld builtWorld;
 
         public ProjectileManager projectileManager;
         public ParticleSystemManager particleSystemManager;
@@ -258,6 +260,11 @@ namespace mayhem {
             musicManager.Update();
             audioManager.Update(gameTime);
             InputManager.Update(gameTime);
+            if (builtWorld != null) {
+                Components.Add(builtWorld);
+                Components.Remove(screenManager);
+                builtWorld = null;
+            }
             // The session is pumped before components update, so they see this frame's network
             // data.
             if (networkSession != null) {
@@ -393,12 +400,11 @@ namespace mayhem {
             blockWorld.BuildRegions(wallBuilder);
             messageRelay.Message = "Initializing Lighting";
             blockWorld.Lighting.Initialize();
-            // The player is placed only once the world exists. Then the sandbox component is added
-            // and the screen manager removed, ending the loading screen and handing the frame over
-            // to the world.
+            // The player is placed only once the world exists. Then the game thread adds the
+            // sandbox component and removes the screen manager, ending the loading screen and
+            // handing the frame over to the world.
             AvatarMayhemGame.controllingPlayer.Position = sandbox.randomPosition();
-            AvatarMayhemGame.getInstance().Components.Add(sandbox);
-            AvatarMayhemGame.getInstance().Components.Remove(screenManager);           
+            AvatarMayhemGame.getInstance().builtWorld = sandbox;
         }
     }
 
