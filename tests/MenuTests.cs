@@ -21,6 +21,9 @@ namespace Tests
         {
             for (int i = 0; i < 600 && Game.mainMenuScreen.mainMenuState == MainMenuState.DWLogo; i++) GameDriver.Frames(1);
             if (Game.mainMenuScreen.mainMenuState == MainMenuState.PressStart) GameDriver.Press(Keys.Enter);
+            if (Game.sandbox != null) Game.Components.Remove(Game.sandbox);
+            if (!Game.Components.Contains(Game.screenManager)) Game.Components.Add(Game.screenManager);
+            Game.Paused = false;
             Game.screenManager.RemoveAllScreens();
             Game.screenManager.AddScreen(Game.mainMenuScreen);
             First(Game.mainMenuScreen);
