@@ -20,6 +20,7 @@ namespace mayhem
         public Pool<Notification> notificationPool = new Pool<Notification>(new Notification[20], Notification.Create);
         
         public static string join = " has joined!";
+        public static string leave = " has left!";
         public static string frag = " was fragged!";
         public static string sessionEnd = "Session ended by Host!";
 
@@ -65,6 +66,11 @@ namespace mayhem
                     note.message.Length = 0;
                     note.message.Append(gamerTag);
                     note.message.Append(join);
+                    break;
+                case NotifyType.LEAVE:
+                    note.message.Length = 0;
+                    note.message.Append(gamerTag);
+                    note.message.Append(leave);
                     break;
                 case NotifyType.SESSIONEND:
                     // The gamer tag is ignored here, because this message is the same for every

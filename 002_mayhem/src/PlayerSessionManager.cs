@@ -375,6 +375,7 @@ namespace mayhem
                         if (AvatarMayhemGame.controllingPlayer.Hit)
                         {
                             packetWriter.Write((byte)14);
+                            gamer.SendData(packetWriter, sendOptions);
                         }
 
                         sendOptions = defaultSendOptions;
