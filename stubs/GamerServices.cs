@@ -170,7 +170,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static AvatarDescription EndGetFromGamer(IAsyncResult result)
         {
             byte[] data = new byte[Length];
-            new Random(((Gamer)result.AsyncState).Gamertag.GetHashCode()).NextBytes(data);
+            new Random(((Gamer)result.AsyncState).Gamertag.Aggregate(17, (hash, c) => hash * 31 + c)).NextBytes(data);
             return new AvatarDescription(data);
         }
     }
