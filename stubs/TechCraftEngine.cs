@@ -537,7 +537,6 @@ namespace TechCraftEngine.Particles
                 Vector3 right = (camera.Right * (float)Math.Cos(angle) + camera.Up * (float)Math.Sin(angle)) * half;
                 Vector3 up = (camera.Up * (float)Math.Cos(angle) - camera.Right * (float)Math.Sin(angle)) * half;
                 Color color = p.Color * MathHelper.Clamp(t * (1 - t) * (1 - t) * 6.7f, 0, 1);
-                color.A = (byte)(p.Color.A * MathHelper.Clamp(t * (1 - t) * (1 - t) * 6.7f, 0, 1));
                 VertexPositionColorTexture a = new VertexPositionColorTexture(p.Position - right + up, color, new Vector2(0, 0));
                 VertexPositionColorTexture b = new VertexPositionColorTexture(p.Position + right + up, color, new Vector2(1, 0));
                 VertexPositionColorTexture c = new VertexPositionColorTexture(p.Position + right - up, color, new Vector2(1, 1));

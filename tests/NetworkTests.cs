@@ -190,12 +190,11 @@ namespace Tests
             Game.psm.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(150)));
 
             var packets = Received(remote);
-            Assert.Contains((PositionPacket, 31), packets);
+            Assert.Contains((Constants.PLAYER_WORLD, 31), packets);
             Assert.Contains(((byte)14, 1), packets);
             Game.onlinePlay = true;
         }
 
-        private const byte PositionPacket = Constants.PLAYER_WORLD;
 
         [Fact]
         public void AGamerLeavingAndTheSessionEndingAreHandled()
