@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using mayhem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -192,10 +193,13 @@ namespace Tests
         {
             StartMatch(GameType.CityDefense);
             Assert.Empty(AlienManager.aliens);
-            // The fixed time step keeps game time with the clock, so the clock measures the drop.
-            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-            while (AlienManager.aliens.Count == 0 && clock.Elapsed.TotalSeconds < 30) GameDriver.Frames(1);
-            Assert.InRange(clock.Elapsed.TotalSeconds, 14, 17);
+            // The drop counter is kept between matches, so an earlier City Defense game would have
+            // moved it; the drop is timed in the game time that the game's updates receive.
+            typeof(AlienManager).GetField("nextDropCounter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
+            GameTime time = (GameTime)typeof(Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            System.TimeSpan start = time.TotalGameTime;
+            while (AlienManager.aliens.Count == 0 && (time.TotalGameTime - start).TotalSeconds < 30) GameDriver.Frames(1);
+            Assert.InRange((time.TotalGameTime - start).TotalSeconds, 14, 17);
             Alien alien = Assert.Single(AlienManager.aliens);
 
             com.dreamwagon.axe.Bound3f box = alien.collisionBox;
@@ -226,6 +230,22 @@ namespace Tests
             Assert.Contains(Game.screenManager, Game.Components);
             Assert.DoesNotContain(Game.sandbox, Game.Components);
             Assert.IsType<MainMenuScreen>(Game.screenManager.GetScreens().Last());
+        }
+
+        [Fact]
+        public void SigningOutThePlayingProfileReturnsToPressStart()
+        {
+            StartMatch(GameType.Sandbox);
+            Microsoft.Xna.Framework.GamerServices.SignedInGamer gamer = Microsoft.Xna.Framework.GamerServices.SignedInGamer.At(PlayerIndex.One);
+            Microsoft.Xna.Framework.GamerServices.SignedInGamer.RaiseSignedOut(gamer);
+            GameDriver.Frames(2);
+
+            Assert.Contains(Game.screenManager, Game.Components);
+            Assert.Equal(MainMenuState.PressStart, Game.mainMenuScreen.mainMenuState);
+            Assert.Same(Game.mainMenuScreen, Assert.Single(Game.screenManager.GetScreens()));
+            Assert.DoesNotContain(PlayerIndex.One, Game.gamers.Keys);
+
+            Microsoft.Xna.Framework.GamerServices.SignedInGamer.RaiseSignedIn(gamer);
         }
     }
 }

@@ -48,10 +48,14 @@ namespace Tests
         [Fact]
         public void TheLogoLeadsToPressStartAndStartLeadsToTheMainMenu()
         {
-            Game.screenManager.RemoveAllScreens();
-            Game.screenManager.AddScreen(Game.mainMenuScreen);
+            MainMenu();
+            DWLogoScreen logo = new DWLogoScreen();
+            logo.LoadContent(Game.Content);
+            typeof(MainMenuScreen).GetField("dwLogoScreen", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game.mainMenuScreen, logo);
+            Game.mainMenuScreen.mainMenuState = MainMenuState.DWLogo;
+            GameDriver.Frames(2);
+            Assert.Equal(MainMenuState.DWLogo, Game.mainMenuScreen.mainMenuState);
             for (int i = 0; i < 600 && Game.mainMenuScreen.mainMenuState == MainMenuState.DWLogo; i++) GameDriver.Frames(1);
-            if (Game.mainMenuScreen.mainMenuState == MainMenuState.MainMenu) Game.ResetToStartScreen();
             Assert.Equal(MainMenuState.PressStart, Game.mainMenuScreen.mainMenuState);
 
             GameDriver.Press(Keys.Enter);
