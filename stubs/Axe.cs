@@ -41,7 +41,7 @@ namespace com.dreamwagon.axe
 
         public float Start { get; set; }
         public float End { get; set; }
-        public float Duration { get; set; }
+        public float Duration { get; }
         public float Time { get { return time; } }
 
         public Tween(float start, float end, float duration) : this(start, end, duration, new Function(Function.Linear)) { }
@@ -362,17 +362,6 @@ namespace com.dreamwagon.axe
                 pass.Apply();
                 device.DrawUserPrimitives(PrimitiveType.LineList, lines, 0, 12);
             }
-        }
-    }
-}
-
-namespace com.dreamwagon.axe.Extensions
-{
-    public static class RandomExtensions
-    {
-        public static float NextFloat(this Random random, float min, float max)
-        {
-            return min + (float)random.NextDouble() * (max - min);
         }
     }
 }

@@ -138,8 +138,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public GamerCollection(IList<T> list) : base(list) { }
     }
 
-    public enum AvatarBodyType { Female = 0, Male = 1 }
-
     /// <summary>An avatar's appearance, kept as its description bytes.</summary>
     public class AvatarDescription
     {
@@ -151,8 +149,6 @@ namespace Microsoft.Xna.Framework.GamerServices
         public byte[] Description { get; private set; }
 
         public bool IsValid { get { return Description != null && Description.Length == Length; } }
-
-        public AvatarBodyType BodyType { get { return (AvatarBodyType)(Description[0] & 1); } }
 
         public static AvatarDescription CreateRandom()
         {
@@ -175,11 +171,10 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public enum AvatarRendererState { Loading = 0, Ready = 1, Unavailable = 2 }
+    public enum AvatarRendererState { Ready = 1 }
 
     public enum AvatarBone
     {
-        Root = 0,
         Neck = 14,
         SpecialLeft = 42,
         PropRight = 48,

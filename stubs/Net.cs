@@ -10,10 +10,10 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace Microsoft.Xna.Framework.Net
 {
-    public enum NetworkSessionType { Local = 0, SystemLink = 1, PlayerMatch = 2, Ranked = 3 }
+    public enum NetworkSessionType { PlayerMatch = 2 }
 
     [Flags]
-    public enum SendDataOptions { None = 0, Reliable = 1, InOrder = 2, ReliableInOrder = 3, Chat = 4 }
+    public enum SendDataOptions { Reliable = 1, InOrder = 2, ReliableInOrder = 3 }
 
     public class PacketWriter : BinaryWriter
     {

@@ -74,7 +74,7 @@ namespace TechCraftEngine
         }
     }
 
-    /// <summary>Fog presets; NONE is the id the game's popups share.</summary>
+    /// <summary>Fog presets; NONE is the preset without fog.</summary>
     public static class Fog
     {
         public const int NONE = 0;
@@ -394,7 +394,7 @@ namespace TechCraftEngine.WorldEngine
             RegionsDrawn = drawn;
         }
 
-        /// <summary>Per-type tile colours for the atlas placeholders and the editor's plain atlas.</summary>
+        /// <summary>Per-type tile colours of the fallback atlas, which textures the blocks while no texture pack atlas is set.</summary>
         public static Color TileColor(int tile)
         {
             Color[] named = { Color.ForestGreen, Color.SaddleBrown, Color.SandyBrown, Color.Snow, Color.SlateGray, Color.Firebrick, Color.DimGray, Color.LightSkyBlue, Color.Chartreuse };
@@ -465,8 +465,6 @@ namespace TechCraftEngine.Particles
         }
 
         protected abstract void InitializeSettings(ParticleSettings settings);
-
-        public int ActiveParticles { get { return count; } }
 
         public void Initialize()
         {

@@ -1,5 +1,6 @@
 // Stand-in for a game pad, a device these machines lack: an SDL virtual game controller that
-// MonoGame's GamePad reports as a connected pad, driven from keys that neither program reads.
+// MonoGame's GamePad reports as a connected pad, driven from keys. Of these keys, the editor also
+// reads Up, Down and Escape itself, and the game Enter.
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -6,7 +6,7 @@ using com.dreamwagon.axe;
 namespace mayhem
 {
     /// <summary>
-    /// Holds the on-screen join, frag and session-end messages. Each message is removed once it
+    /// Holds the on-screen join, leave, frag and session-end messages. Each message is removed once it
     /// reports itself completed.
     /// </summary>
     public class NotifyQueue
