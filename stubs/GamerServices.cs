@@ -228,14 +228,14 @@ namespace Microsoft.Xna.Framework.GamerServices
         private static readonly ReadOnlyCollection<Matrix> bindPose = new ReadOnlyCollection<Matrix>(Fill(BonePlace));
         private static readonly ReadOnlyCollection<int> parentBones = new ReadOnlyCollection<int>(Enumerable.Repeat(-1, BoneCount).ToArray());
         private static BasicEffect effect;
-        private readonly Color color;
+        private readonly VertexPositionColor[] box;
 
         public AvatarRenderer(AvatarDescription avatarDescription)
         {
             byte[] d = avatarDescription.Description;
             int hash = 17;
             foreach (byte b in d) hash = hash * 31 + b;
-            color = new Color((hash & 0x7F) + 100, ((hash >> 8) & 0x7F) + 100, ((hash >> 16) & 0x7F) + 100);
+            box = Box(new Color((hash & 0x7F) + 100, ((hash >> 8) & 0x7F) + 100, ((hash >> 16) & 0x7F) + 100));
             World = View = Projection = Matrix.Identity;
         }
 
@@ -267,14 +267,9 @@ namespace Microsoft.Xna.Framework.GamerServices
             }
         }
 
-        public void Draw(IAvatarAnimation animation)
+        /// <summary>The six shaded faces of a box the avatar's size.</summary>
+        private static VertexPositionColor[] Box(Color color)
         {
-            GraphicsDevice device = GamerServicesComponent.CurrentGame == null ? null : GamerServicesComponent.CurrentGame.GraphicsDevice;
-            if (device == null) return;
-            if (effect == null) effect = new BasicEffect(device) { VertexColorEnabled = true };
-            effect.World = World;
-            effect.View = View;
-            effect.Projection = Projection;
             Vector3 min = new Vector3(-0.3f, 0, -0.2f), max = new Vector3(0.3f, 1.6f, 0.2f);
             List<VertexPositionColor> v = new List<VertexPositionColor>();
             for (int axis = 0; axis < 3; axis++)
@@ -293,12 +288,23 @@ namespace Microsoft.Xna.Framework.GamerServices
                     }
                     foreach (int k in new[] { 0, 1, 2, 0, 2, 3 }) v.Add(new VertexPositionColor(c[k], shade));
                 }
+            return v.ToArray();
+        }
+
+        public void Draw(IAvatarAnimation animation)
+        {
+            GraphicsDevice device = GamerServicesComponent.CurrentGame == null ? null : GamerServicesComponent.CurrentGame.GraphicsDevice;
+            if (device == null) return;
+            if (effect == null) effect = new BasicEffect(device) { VertexColorEnabled = true };
+            effect.World = World;
+            effect.View = View;
+            effect.Projection = Projection;
             RasterizerState previous = device.RasterizerState;
             device.RasterizerState = RasterizerState.CullNone;
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
                 pass.Apply();
-                device.DrawUserPrimitives(PrimitiveType.TriangleList, v.ToArray(), 0, v.Count / 3);
+                device.DrawUserPrimitives(PrimitiveType.TriangleList, box, 0, box.Length / 3);
             }
             device.RasterizerState = previous;
         }

@@ -201,7 +201,7 @@ namespace Microsoft.Xna.Framework.Net
             lock (Open)
                 if (!Open.Contains(session) || session.Gamers.Count >= session.maxGamers)
                     throw new InvalidOperationException("The session is no longer available.");
-            foreach (NetworkGamer gamer in session.Gamers.ToArray()) session.Queue(() => session.GamerJoined, gamer);
+            foreach (NetworkGamer gamer in session.Gamers.ToArray()) session.QueueJoined(gamer);
             session.AddGamer(new LocalNetworkGamer(profile.Gamertag, false));
             return session;
         }
@@ -211,7 +211,7 @@ namespace Microsoft.Xna.Framework.Net
         {
             gamer.Session = this;
             Gamers.Add(gamer);
-            Queue(() => GamerJoined, gamer);
+            QueueJoined(gamer);
             return gamer;
         }
 
@@ -228,9 +228,9 @@ namespace Microsoft.Xna.Framework.Net
             events.Enqueue(() => { if (SessionEnded != null) SessionEnded(this, new NetworkSessionEndedEventArgs()); });
         }
 
-        private void Queue(Func<EventHandler<GamerJoinedEventArgs>> handler, NetworkGamer gamer)
+        private void QueueJoined(NetworkGamer gamer)
         {
-            events.Enqueue(() => { EventHandler<GamerJoinedEventArgs> h = handler(); if (h != null) h(this, new GamerJoinedEventArgs(gamer)); });
+            events.Enqueue(() => { if (GamerJoined != null) GamerJoined(this, new GamerJoinedEventArgs(gamer)); });
         }
 
         /// <summary>Raises the events that arrived since the last call.</summary>

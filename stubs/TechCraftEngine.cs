@@ -395,7 +395,7 @@ namespace TechCraftEngine.WorldEngine
         }
 
         /// <summary>Per-type tile colours of the fallback atlas, which textures the blocks while no texture pack atlas is set.</summary>
-        public static Color TileColor(int tile)
+        private static Color TileColor(int tile)
         {
             Color[] named = { Color.ForestGreen, Color.SaddleBrown, Color.SandyBrown, Color.Snow, Color.SlateGray, Color.Firebrick, Color.DimGray, Color.LightSkyBlue, Color.Chartreuse };
             if (tile < named.Length) return named[tile];
@@ -453,6 +453,7 @@ namespace TechCraftEngine.Particles
         private readonly ParticleSettings settings = new ParticleSettings();
         private static readonly Random random = new Random();
         private Particle[] particles;
+        private VertexPositionColorTexture[] vertices;
         private int count;
         private Texture2D texture;
         private BasicEffect effect;
@@ -470,6 +471,7 @@ namespace TechCraftEngine.Particles
         {
             InitializeSettings(settings);
             particles = new Particle[settings.MaxParticles];
+            vertices = new VertexPositionColorTexture[settings.MaxParticles * 6];
             texture = content.Load<Texture2D>("Particles/" + settings.TextureName);
         }
 
@@ -527,7 +529,6 @@ namespace TechCraftEngine.Particles
             effect.Projection = projection;
             effect.World = Matrix.Identity;
             Matrix camera = Matrix.Invert(view);
-            VertexPositionColorTexture[] vertices = new VertexPositionColorTexture[count * 6];
             for (int i = 0; i < count; i++)
             {
                 Particle p = particles[i];
