@@ -81,6 +81,8 @@ namespace Tests
         public void TheCubeSelectorWrapsAtBothEnds()
         {
             CubeLibrary.LoadCubeAssets(null, null);
+            Assert.Equal(new Vector2(0, 1), CubeLibrary.CUBE_TEMPLATES[16].TextureCoord);
+            Assert.Equal(new Vector2(15, 15), CubeLibrary.CUBE_TEMPLATES[255].TextureCoord);
             CubeSelector.SELECTED = 0;
             CubeSelector.Previous();
             Assert.Equal(CubeLibrary.CUBE_TEMPLATES.Length - 1, CubeSelector.SELECTED);

@@ -35,7 +35,7 @@ namespace MapEditor
                 txLoaderX++;
 
                 // Moves to a new row after index 15, 31 and so on.
-                if (i % 15 == 0 && i != 0)
+                if (i % 16 == 15)
                 {
                     txLoaderZ++;
                     txLoaderX = 0;

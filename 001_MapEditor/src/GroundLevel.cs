@@ -70,7 +70,8 @@ namespace MapEditor
             Viewport viewport = gr.Viewport;
             float aspectRatio = (float)viewport.Width / (float)viewport.Height;
 
-            // Set lighting defaults on the BasicEffect.
+            // Set lighting defaults on the BasicEffect; the one of an earlier Init is released.
+            if (Effect != null) Effect.Dispose();
             Effect = new BasicEffect(gr);
             Effect.World = Matrix.Identity;
             Effect.TextureEnabled = true;
@@ -129,7 +130,8 @@ namespace MapEditor
 
             NUM_VERTICES = vertexCount;
             IsInitialized = true;
-            // A new buffer is created on every Init; sized to the full vertex array.
+            // A new buffer is created on every Init, sized to the full vertex array; the old one is released.
+            if (VertexBuffer != null) VertexBuffer.Dispose();
             VertexBuffer = new DynamicVertexBuffer(gr, VertexPositionNormalTexture.VertexDeclaration, Vertices.Length, BufferUsage.WriteOnly);
             VertexBuffer.SetData<VertexPositionNormalTexture>(Vertices, 0, NUM_VERTICES);
         }

@@ -23,16 +23,15 @@ namespace MapEditor
         {
             // XmlSerializer writes public fields only; those marked XmlIgnore are skipped.
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
-            TextWriter writer = new StreamWriter(LevelPath());
+            using TextWriter writer = new StreamWriter(LevelPath());
             serializer.Serialize(writer, level);
-            // If Serialize throws, the writer is not closed.
             writer.Close();
         }
 
         public static Level DeserializeFromXML()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
-            TextReader reader = new StreamReader(LevelPath());
+            using TextReader reader = new StreamReader(LevelPath());
             Level rez = (Level)serializer.Deserialize(reader);
             reader.Close();
             return rez;
