@@ -115,6 +115,13 @@ namespace Tests
             above.Position = new Vector3(127.5f, 6, 40.5f);
             Me.builder.UpdatePicker(Game.sandbox.data, Me, above);
             Assert.False(Me.builder.blockInBounds);
+
+            // A slanting ray finds a block it only clips, and the air cell beside its face.
+            BlockWorld.AddBlock(41, 7, 41, BlockType.CinderBrick);
+            AutoAdjustingCamera slanting = new AutoAdjustingCamera { Direction = new Vector3(-1, 0, -0.5f), Position = new Vector3(40.5f, 6.5f, 40.5f) };
+            Me.builder.UpdatePicker(Game.sandbox.data, Me, slanting);
+            Assert.Equal(new Vector3(41, 7, 41), Me.builder.blockSelected);
+            Assert.Equal(new Vector3(41, 7, 40), Me.builder.blockPrevious);
         }
 
         [Fact]
@@ -177,6 +184,8 @@ namespace Tests
             Assert.Equal(30, Me.Health);
             Me.Health = 10;
             Me.hit();
+            GameTime time = (GameTime)typeof(Game).GetField("_gameTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            System.TimeSpan start = time.TotalGameTime;
             GameDriver.Frames(2);
 
             Assert.True(Me.fragged);
@@ -185,6 +194,7 @@ namespace Tests
 
             for (int i = 0; i < 400 && Me.fragged; i++) GameDriver.Frames(1);
             Assert.False(Me.fragged);
+            Assert.InRange((time.TotalGameTime - start).TotalSeconds, Player.fragTimeSeconds, Player.fragTimeSeconds + 0.5);
             Assert.Equal(Player.MAX_HEALTH, Me.Health);
         }
 

@@ -116,6 +116,17 @@ namespace Tests
             MenuTests.Choose(1);
             JoinGameScreen join = Assert.IsType<JoinGameScreen>(Game.screenManager.GetScreens().Last());
             ListSelect list = (ListSelect)typeof(JoinGameScreen).GetField("sessionSelect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(join);
+            // A second session is chosen, then gone at the next refresh: the list starts again at the first.
+            NetworkSession other = new NetworkSession(8);
+            Remote(other, "Other", true);
+            for (int i = 0; i < values.Length; i++) other.SessionProperties[i] = values[i];
+            lock (NetworkSession.Open) NetworkSession.Open.Add(other);
+            join.checkSessions();
+            GameDriver.Press(Keys.Down);
+            Assert.StartsWith("Other", list.CurrentItem().Name);
+            lock (NetworkSession.Open) NetworkSession.Open.Remove(other);
+            join.checkSessions();
+            Assert.StartsWith("Host", list.CurrentItem().Name);
             Assert.StartsWith("Host  - 1 Gamers  - City Defense", list.Items.Single().Name);
             Assert.StartsWith("Rainbow - Giant Tower - Score On", list.Items.Single().SubText);
 
@@ -157,6 +168,14 @@ namespace Tests
             Send(remote, w => { w.Write((byte)15); w.Write(3); w.Write(7); });
             Assert.Equal(3, player.fragScore);
             Assert.Equal(7, player.destructionScore);
+
+            // Death particles rise from the knocked-out player, though the local one is alive.
+            TechCraftEngine.Particles.ParticleSystem stars = ParticleSystemManager.particleSystems[ParticleSystemType.WobbleSledge];
+            FieldInfo count = typeof(TechCraftEngine.Particles.ParticleSystem).GetField("count", BindingFlags.NonPublic | BindingFlags.Instance);
+            int before = (int)count.GetValue(stars);
+            player.Health = 0;
+            GameDriver.Frames(5);
+            Assert.True((int)count.GetValue(stars) > before);
         }
 
         [Fact]

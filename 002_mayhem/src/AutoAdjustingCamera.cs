@@ -143,9 +143,9 @@ namespace mayhem
             }
         }
         /// <summary>
-        /// Returns true when the camera point itself is solid. Otherwise it steps outward along the
-        /// normalized Direction in unit steps. The first sample is two units past the camera, and
-        /// there are at most 100 samples.
+        /// Returns true when the camera point itself is solid. Otherwise it steps from the camera
+        /// toward the player in unit steps. The first sample is two units from the camera, and
+        /// there are at most 100 samples, all short of the player.
         /// </summary>
         public bool blockBetween(Vector3 playerPosition, Vector3 cameraPosition,World blockWorld)
         {
@@ -155,10 +155,11 @@ namespace mayhem
             }
             checkCounter = 0;
             betweenPosition = cameraPosition;
-            directionNorm = Direction;
+            directionNorm = playerPosition - cameraPosition;
+            float distance = directionNorm.Length();
             directionNorm.Normalize();
             betweenPosition += directionNorm;
-            while (checkCounter < MAX_CHECKS)
+            while (checkCounter < MAX_CHECKS && checkCounter + 2 < distance)
             {
                 checkCounter++;
                 betweenPosition += directionNorm;

@@ -106,7 +106,7 @@ namespace mayhem {
 					}
 
 					// particle effect for death
-					if (AvatarMayhemGame.controllingPlayer.Health <= 0) {
+					if (p.Health <= 0) {
 						ParticleSystemManager.particleSystems[ParticleSystemType.WobbleSledge].AddParticle(p.Position, Vector3.Zero);						
 					}				
 				}
@@ -185,8 +185,7 @@ namespace mayhem {
 			// draw the skybox
 			RasterizerState rs = GraphicsDevice.RasterizerState;
 
-			RasterizerState rs2 = new RasterizerState();
-			rs2.CullMode = CullMode.None;
+			RasterizerState rs2 = RasterizerState.CullNone;
 
 			GraphicsDevice.RasterizerState = rs2;
 			GraphicsDevice.BlendState = BlendState.AlphaBlend;

@@ -216,8 +216,6 @@ namespace mayhem
                 specialRecoverTween.Reset();
             }
 
-            fragTween.Update(gameTime);
-
             foreach (Tween t in uninteruptableAnimations.Values)
             {
                 t.Update(gameTime);
@@ -317,12 +315,12 @@ namespace mayhem
                     if (AvatarMayhemGame.controllingPlayer.currentAnimationType == PlayerAnimationType.Kick)
                     {
                         // The bot's own foot and hand positions are passed here, not the player's.
-                        hit(this, true, rightFootEnd);
+                        hit(AvatarMayhemGame.controllingPlayer, true, rightFootEnd);
                         botHitTime = 0f;
                     }
                     if (AvatarMayhemGame.controllingPlayer.currentAnimationType == PlayerAnimationType.Punch)
                     {
-                        hit(this, true, rightHandEnd);
+                        hit(AvatarMayhemGame.controllingPlayer, true, rightHandEnd);
                         botHitTime = 0f;
                     }
                 }
@@ -385,6 +383,7 @@ namespace mayhem
             {
                 target.X = RandomExtensions.NextFloat(rnd, 0f, 256f);
                 target.Z = RandomExtensions.NextFloat(rnd, 0f, 256f);
+                target.Y = Position.Y;
                 Direction = -(Position - target);
                 Direction.Normalize();
             }

@@ -132,8 +132,8 @@ namespace mayhem
 
         public void UpdatePicker(MapEditor.MapData data, Player player, AutoAdjustingCamera camera)
         {
-            // Casts along -Direction from the camera raised by builderOffset, for up to 128 loop
-            // counts in getNonAirBlock2.
+            // Casts along -Direction from the camera raised by builderOffset, for up to 128 units
+            // in getNonAirBlock2.
             Direction = camera.Direction;
             Direction.Normalize();
             blockFound = getNonAirBlock2(data, camera.Position + Builder.builderOffset, -Direction, 128, ref blockPrevious, ref blockSelected);
@@ -235,9 +235,9 @@ namespace mayhem
         }
 
         /// <summary>
-        /// Steps a point by whole dir vectors and truncates it to a cell. cnt rises by 0.01 per
-        /// step, so limit 128 allows about 12800 steps. The stop test runs before the move, so one
-        /// extra step is taken.
+        /// Steps a point by a hundredth of dir and truncates it to a cell, so the cells the ray
+        /// crosses are visited in turn. cnt rises by 0.01 per step, the distance walked, so limit 128
+        /// allows about 12800 steps. The stop test runs before the move, so one extra step is taken.
         /// </summary>
         public bool getNonAirBlock2(MapEditor.MapData data, Vector3 pos, Vector3 dir, int limit, ref Vector3 air, ref Vector3 nonAir)
         {
@@ -256,7 +256,7 @@ namespace mayhem
                 {
                     cont = false;
                 }
-                plotterPoint += dir;
+                plotterPoint += dir * .01f;
 
                 // Casting to int truncates toward zero, so coordinates in -1..0 fall into cell 0
                 // rather than -1.

@@ -68,9 +68,9 @@ namespace mayhem
                {
                    choppers[i].Update(gameTime);
 
-                   // A helicopter is dropped from play when health runs out or rises above the
-                   // maximum.
-                   if (choppers[i].Health <= 0 || choppers[i].Health > Helicopter.MAX_HEALTH)
+                   // A helicopter is dropped from play when it has collided, or when health runs
+                   // out or rises above the maximum.
+                   if (!choppers[i].isActive || choppers[i].Health <= 0 || choppers[i].Health > Helicopter.MAX_HEALTH)
                    {
                        choppers[i].isActive = false;
                        int num3 = random.Next(12, 21);

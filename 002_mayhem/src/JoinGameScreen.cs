@@ -149,7 +149,7 @@ namespace mayhem
                             AvailableNetworkSession = session,
                             Name = session.HostGamertag + "  - " + session.CurrentGamerCount + " Gamers  - " + Constants.GAME_TYPE_NAMES[gameTypeIndex],
                             SubText = AssetLibrary.cubeTexturePacks[skins].name + " - " + AssetLibrary.architectureBuilders[builders].name + " - " + scoreText + " - Ping: " + 
-                            session.QualityOfService.AverageRoundtripTime.Milliseconds + "ms"
+                            (int)session.QualityOfService.AverageRoundtripTime.TotalMilliseconds + "ms"
                         };
 
                         items.Add(item);

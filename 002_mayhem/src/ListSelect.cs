@@ -42,12 +42,12 @@ namespace mayhem
         public List<ListItem> Items
         {
             get { return items; }
-            set { items = value; Refresh(); }
+            set { items = value; if (index >= items.Count) index = 0; Refresh(); }
         }
 
         public ListSelect() 
         {
-
+            initListPositions();
         }
 
         public ListSelect(int width, Vector2 position)

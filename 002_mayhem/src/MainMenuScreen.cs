@@ -211,7 +211,7 @@ namespace mayhem
             if (mainMenuState == MainMenuState.PressStart)
             {
                 // The Enter key test does not depend on the pad index. A keyboard press is
-                // therefore claimed by the lowest index that has a gamer in the gamers map.
+                // therefore taken by pad One, the first index tested.
                 for (PlayerIndex playerIndex = PlayerIndex.One; playerIndex <= PlayerIndex.Four; ++playerIndex)
                 {
                     // This tests the held state, not a fresh press. The state switch below keeps a
@@ -223,6 +223,7 @@ namespace mayhem
                         {
                             /** If they don't have a gamer present, then we can't do anything. Inform them. **/
                             ScreenManager.AddScreen(ScreenConstants.screenMap[Screens.GamerRequiredOkScreen]);
+                            break;
                         }
                         else
                         {

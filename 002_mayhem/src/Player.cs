@@ -350,12 +350,12 @@ namespace mayhem
             
 
             // Falls back to moving along Z alone, then X alone, so a player blocked on one axis
-            // can still slide along a wall. If the Z step fails, X is not tried.
+            // can still slide along a wall.
             if ( !TryToMoveTo ( Velocity, gameTime, blockWorld ) )
             { 
                 if ( !TryToMoveTo ( new Vector3 ( 0, 0, Velocity.Z ), gameTime, blockWorld ) )
                 {
-                    return;
+
                 }
                 if ( !TryToMoveTo ( new Vector3 ( Velocity.X, 0, 0 ), gameTime, blockWorld ) )
                 {
@@ -370,7 +370,7 @@ namespace mayhem
  
         public void Update(GameTime gameTime)
         {
-            fragTween.Update ( gameTime );
+            // fragTween is the Faint entry, so this loop advances it once a frame.
             foreach ( Tween tween in  uninteruptableAnimations.Values ) tween.Update(gameTime);
             
              // The collision box is the reference box offset by the current position; other
@@ -566,8 +566,7 @@ namespace mayhem
 
                 if ( Math.Abs ( cameraInputVector.X ) > 0.1f )
                 {
-                    cameraInputVector.Normalize();
-                    camera.adjustYaw ( cameraInputVector.X );  
+                    camera.adjustYaw ( Vector2.Normalize ( cameraInputVector ).X );  
                 }
                 if ( Math.Abs ( cameraInputVector.Y ) > 0.1f )
                 {
@@ -782,7 +781,7 @@ namespace mayhem
                 //If we can't move where we want to go, take each axis individually and perform like operations;
                 if ( !TryToMoveTo ( new Vector3 ( 0, 0, Velocity.Z ), gameTime,blockWorld ) )
                 {
-                    return;
+
                 }
                 if ( !TryToMoveTo ( new Vector3 ( Velocity.X, 0, 0 ), gameTime, blockWorld ) )
                 {
@@ -844,7 +843,8 @@ namespace mayhem
             // The async state passed when the profile request began must be the Gamer, as it is
             // used to end the call.
             profile = ( result.AsyncState as Gamer ).EndGetProfile ( result );
-            profileImage = Texture2D.FromStream ( AvatarMayhemGame.getInstance().GraphicsDevice, profile.GetGamerPicture() );
+            using ( System.IO.Stream picture = profile.GetGamerPicture() )
+                profileImage = Texture2D.FromStream ( AvatarMayhemGame.getInstance().GraphicsDevice, picture );
         }
         #endregion
     }

@@ -261,6 +261,7 @@ namespace mayhem {
             audioManager.Update(gameTime);
             InputManager.Update(gameTime);
             if (builtWorld != null) {
+                controllingPlayer.Position = builtWorld.randomPosition();
                 Components.Add(builtWorld);
                 Components.Remove(screenManager);
                 builtWorld = null;
@@ -400,10 +401,9 @@ namespace mayhem {
             blockWorld.BuildRegions(wallBuilder);
             messageRelay.Message = "Initializing Lighting";
             blockWorld.Lighting.Initialize();
-            // The player is placed only once the world exists. Then the game thread adds the
-            // sandbox component and removes the screen manager, ending the loading screen and
-            // handing the frame over to the world.
-            AvatarMayhemGame.controllingPlayer.Position = sandbox.randomPosition();
+            // Once the world exists, the game thread places the player, adds the sandbox
+            // component and removes the screen manager, ending the loading screen and handing
+            // the frame over to the world.
             AvatarMayhemGame.getInstance().builtWorld = sandbox;
         }
     }
