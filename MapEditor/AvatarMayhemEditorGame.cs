@@ -83,7 +83,7 @@ namespace MapEditor
             CubeLibrary.LoadCubeAssets(Content, GraphicsDevice);
 
             Viewport port = Graphics.GraphicsDevice.Viewport;
-            float aspectRatio = (float)port.Width / (float)port.Height;
+            float aspectRatio = (float)port.Width / port.Height;
             // The aspect ratio comes from the viewport when content loads, so it is not recomputed
             // if the window is resized. Depth runs from 1 to 1000, so geometry nearer than 1 unit
             // is clipped.
@@ -165,9 +165,7 @@ namespace MapEditor
             // Culling is switched off only for the skyboxes, which are seen from inside, and the
             // previous state is restored right after.
             RasterizerState state = Graphics.GraphicsDevice.RasterizerState;
-            RasterizerState state1 = new RasterizerState();
-            state1.CullMode = CullMode.None;
-            Graphics.GraphicsDevice.RasterizerState = state1;
+            Graphics.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
             
             skybox.Draw(viewMatrix, projectionMatrix, camera3.position.ToVector3());
@@ -190,7 +188,7 @@ namespace MapEditor
             // states, so 3D drawing must not follow it without resetting them.
             spriteBatch.Begin();
             spriteBatch.DrawString(font, "Camera Position X" + camera3.position.x + " Y: " + camera3.position.y + " Z: " + camera3.position.z, camtxtPos, Color.Black);
-            spriteBatch.DrawString(font, "Selected X: " + editor.blockSelected.x + " Y: " + editor.blockSelected.y + " Z: " + editor.blockSelected.z, new Vector2(10, 40), Color.Black);
+            spriteBatch.DrawString(font, "Selected X: " + editor.blockSelected.x + " Y: " + editor.blockSelected.y + " Z: " + editor.blockSelected.z, selecttxtPos, Color.Black);
             spriteBatch.DrawString(font, "Total Blocks: " + editor.data.blockWorld.getTotalBlocks(), regPos, Color.Black);
             spriteBatch.DrawString(font, "Regions Drawn: " + editor.data.blockWorld.RegionsDrawn, totalPos, Color.Black);
             spriteBatch.DrawString(font, "+", center, Color.White);

@@ -61,11 +61,11 @@ namespace MapEditor
                 Bound3f bnd = new Bound3f();
                 // The arguments appear to follow the order x-min, y-min, x-max, y-max, z-min,
                 // z-max.
-                bnd.Set((float)blockSelected.x, (float)blockSelected.y, blockSelected.x + 1, (float)blockSelected.y + (float)1, (float)blockSelected.z, blockSelected.z + (float)1);
+                bnd.Set(blockSelected.x, blockSelected.y, blockSelected.x + 1, blockSelected.y + 1, blockSelected.z, blockSelected.z + 1);
                 bnd.expand(0.05f, 0.05f, 0.05f);
                 GraphicsHelper.drawBound(gr, bnd, basicEffect, Color.White);
 
-                bnd.Set((float)blockPrevious.x, (float)blockPrevious.y, blockPrevious.x + 1, (float)blockPrevious.y + (float)1, (float)blockPrevious.z, blockPrevious.z + (float)1);
+                bnd.Set(blockPrevious.x, blockPrevious.y, blockPrevious.x + 1, blockPrevious.y + 1, blockPrevious.z, blockPrevious.z + 1);
                 bnd.expand(-0.05f, -0.05f, -0.05f);
                 GraphicsHelper.drawBound(gr, bnd, basicEffect, Color.White);
             }
@@ -79,8 +79,8 @@ namespace MapEditor
         {
             data.Update(gameTime);
             // The mouse path runs first: the pad path also records the mouse state it compares with.
-            updateCameraMouseKey((float)gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
-            updateCameraGamepad((float)gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
+            updateCameraMouseKey(gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
+            updateCameraGamepad(gameTime.ElapsedGameTime.Milliseconds * 0.001f, camera3);
             // The height argument is given the viewport width; updatePicker does not use either
             // value.
             updatePicker(camera3, gr.Viewport.Width, gr.Viewport.Width);
@@ -110,7 +110,6 @@ namespace MapEditor
 
             float speed = elapsed * this.speed;
 
-            Vec3f focus = camera3.focus;
             Vec3f position = camera3.position;
                 
             // Acts on button release. Left places in the last air cell; right removes the hit
@@ -190,7 +189,6 @@ namespace MapEditor
 
             float speed = elapsed * this.speed;
 
-            Vec3f focus = camera3.focus;
             Vec3f position = camera3.position;
 
             // The blocks come from the last pick, so they can be a frame old.

@@ -53,8 +53,7 @@ namespace MapEditor
                 }
                 else if (result.y == -1)
                 {
-                    Vector3 cord = new Vector3((float)result.x, (float)result.y, (float)result.z);
-                    if (getBlock(cord) == BlockType.Air)
+                    if (getBlock(result.ToVector3()) == BlockType.Air)
                     {
                         nonAir.Set(result);
                         done = true;
@@ -85,7 +84,7 @@ namespace MapEditor
 
         public bool hasBlock(Vector3 key)
         {
-            return (getBlock(key) == BlockType.Air) ? false : true;
+            return getBlock(key) != BlockType.Air;
         }
 
         public BlockType getBlock(Vector3 key)

@@ -34,7 +34,7 @@ namespace MapEditor
         /// </summary>
         public bool found()
         {
-            return (faceIndex == -1) ? false : true;
+            return faceIndex != -1;
         }
 
         public BlockType Block()

@@ -25,16 +25,13 @@ namespace MapEditor
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
             using TextWriter writer = new StreamWriter(LevelPath());
             serializer.Serialize(writer, level);
-            writer.Close();
         }
 
         public static Level DeserializeFromXML()
         {
             XmlSerializer serializer = new XmlSerializer(typeof(Level));
             using TextReader reader = new StreamReader(LevelPath());
-            Level rez = (Level)serializer.Deserialize(reader);
-            reader.Close();
-            return rez;
+            return (Level)serializer.Deserialize(reader);
         }
 
     }
