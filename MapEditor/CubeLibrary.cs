@@ -13,7 +13,7 @@ namespace MapEditor
         /// <summary>
         /// 1/16: the width of one atlas cell in texture coordinates.
         /// </summary>
-        public static float TX_ATLAS = 1f / CubeLibrary.GRID_SIZE;
+        public static float TX_ATLAS = 1f / GRID_SIZE;
         
         public static CubeTemplate[] CUBE_TEMPLATES = new CubeTemplate[(int)(GRID_SIZE * GRID_SIZE)];
 
@@ -35,7 +35,7 @@ namespace MapEditor
                 txLoaderX++;
 
                 // Moves to a new row after index 15, 31 and so on.
-                if (i % 16 == 15)
+                if (i % GRID_SIZE == GRID_SIZE - 1)
                 {
                     txLoaderZ++;
                     txLoaderX = 0;

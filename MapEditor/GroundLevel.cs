@@ -28,7 +28,7 @@ namespace MapEditor
         public BasicEffect Effect;
         public LightSettings lightSettings;
         [XmlIgnore()]
-        public VertexPositionNormalTexture[] Vertices = new VertexPositionNormalTexture[TILE_WIDTH * TILE_DEPTH * 6];
+        public VertexPositionNormalTexture[] Vertices = new VertexPositionNormalTexture[TILE_WIDTH * TILE_DEPTH * Face.NUM_VERTICES];
         /// <summary>
         /// Filled on the first Init only; later Init calls reuse these tiles.
         /// </summary>
@@ -65,10 +65,7 @@ namespace MapEditor
         /// </summary>
         public void Init(GraphicsDevice gr)
         {
-            NUM_TRIANGLES = 2 * TILE_WIDTH * TILE_DEPTH;
-
-            Viewport viewport = gr.Viewport;
-            float aspectRatio = (float)viewport.Width / (float)viewport.Height;
+            NUM_TRIANGLES = Face.NUM_TRIANGLES * TILE_WIDTH * TILE_DEPTH;
 
             // Set lighting defaults on the BasicEffect; the one of an earlier Init is released.
             if (Effect != null) Effect.Dispose();
@@ -104,9 +101,8 @@ namespace MapEditor
                 {
                     // Tile centres are spaced 2 * GROUND_TILE_SIZE apart, offset by half a tile,
                     // then shifted by TOTAL_SIZE / 2. For x = 0 this gives 16 - 128 = -112.
-                    Vector3 position = new Vector3(((float)x * MapConstants.GROUND_TILE_SIZE * 2) + MapConstants.GROUND_TILE_SIZE - (TOTAL_SIZE / 2), 0, ((float)z * MapConstants.GROUND_TILE_SIZE * 2) + MapConstants.GROUND_TILE_SIZE - (TOTAL_SIZE / 2));
-                    GroundTile groundTle = new GroundTile(position);
-                    GroundTiles[i] = groundTle;
+                    Vector3 position = new Vector3((x * MapConstants.GROUND_TILE_SIZE * 2) + MapConstants.GROUND_TILE_SIZE - (TOTAL_SIZE / 2), 0, (z * MapConstants.GROUND_TILE_SIZE * 2) + MapConstants.GROUND_TILE_SIZE - (TOTAL_SIZE / 2));
+                    GroundTiles[i] = new GroundTile(position);
 
                     z++;
 
@@ -119,7 +115,7 @@ namespace MapEditor
                 }
 
                 // Copies all six vertices of the tile's face into the shared array, in tile order.
-                for (int j = 0; j < 6; j++)
+                for (int j = 0; j < Face.NUM_VERTICES; j++)
                 {
                     Vertices[vertexCount] = GroundTiles[i].Face.vertices[j];
                     vertexCount++;
