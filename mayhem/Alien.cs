@@ -65,7 +65,7 @@ namespace mayhem
 		}
 		
 		public void Update(GameTime gameTime){			
-			bool _readyFlag = true;		
+			bool readyFlag = true;		
         	HeadPosition = Position + HeadPositionOffset;
 			
 			// Uninterruptable tweens advance before the throw check so a throw started this frame
@@ -83,7 +83,7 @@ namespace mayhem
 				timePerThrowCounter = 0;
 				PlayAnimation(PlayerAnimationType.Throw);
 				uninteruptableAnimations[PlayerAnimationType.Throw].Reset();
-				_readyFlag = false;
+				readyFlag = false;
 			}
 
 
@@ -144,7 +144,7 @@ namespace mayhem
 				Tween current = (Tween)anim;
 				
 				if(!current.IsComplete()){
-					_readyFlag = false;
+					readyFlag = false;
 				}
 			}
 
@@ -160,7 +160,7 @@ namespace mayhem
 			getCurrentAnimation().Update(gameTime.ElapsedGameTime, isWalking);
 			
 			// 4/4/2011 added readyFlag so not to do many things at once 
-			if(!isWalking && _readyFlag){
+			if(!isWalking && readyFlag){
 				if(getCurrentAnimation().CurrentPosition == getCurrentAnimation().Length){
 					PlayRandomIdle();
 				}
@@ -186,7 +186,7 @@ namespace mayhem
 			}
 				
 			// Play run
-			if(Velocity.Length() > 0 && _readyFlag == true){
+			if(Velocity.Length() > 0 && readyFlag == true){
 				currentAnimationType = PlayerAnimationType.Run;
 			} 
 			
@@ -199,7 +199,7 @@ namespace mayhem
 			}
 					
 			// move
-			if(_readyFlag){
+			if(readyFlag){
 				Position += Velocity;
 			}
 
@@ -212,9 +212,9 @@ namespace mayhem
 		public void Draw(Matrix view, Matrix Projection){
 			BonesToWorldSpace();
 			
-			Matrix _world = Matrix.CreateRotationY(AvatarYaw) * Matrix.CreateTranslation(Position);
+			Matrix world = Matrix.CreateRotationY(AvatarYaw) * Matrix.CreateTranslation(Position);
 			
-			avatarRenderer.World = _world;
+			avatarRenderer.World = world;
 			avatarRenderer.View = view;
 			avatarRenderer.Projection = Projection;
 			avatarRenderer.Draw(getCurrentAnimation());

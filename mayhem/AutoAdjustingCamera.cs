@@ -33,7 +33,7 @@ namespace mayhem
         public Matrix View;
         public Matrix Projection;
 
-        // Postion and Direction
+        // Position and Direction
         public Vector3 Position;
         public Vector3 Direction;
 
@@ -80,7 +80,7 @@ namespace mayhem
         /// </summary>
         public void Update(GameTime gameTime, TechCraftEngine.WorldEngine.World blockWorld)
         {
-            Player cp = AvatarMayhemGame.controllingPlayer;
+            Player player = AvatarMayhemGame.controllingPlayer;
             Viewport viewPort = AvatarMayhemGame.getInstance().screenManager.GraphicsDevice.Viewport;
             float aspectRatio = (float)viewPort.Width / (float)viewPort.Height;
             //increase camera yaw change till camera yaw is updated
@@ -116,17 +116,17 @@ namespace mayhem
             cameraPitch = ThirdPersonOffset.Y / -AutoAdjustingCamera.Y_OFFSET_MAX;
 
             Direction = Vector3.Transform(ThirdPersonOffset, cameraRotation);
-            Position = Direction + cp.HeadPosition;
+            Position = Direction + player.HeadPosition;
 
             // Construct the view matrix.
-            View = Matrix.CreateLookAt(this.Position, cp.HeadPosition, UP);
+            View = Matrix.CreateLookAt(this.Position, player.HeadPosition, UP);
 
             // Constuct projection matrix.
             Projection = Matrix.CreatePerspectiveFieldOfView(viewAngle, aspectRatio, nearClip, farClip);
 
-            if (cp.avatarRenderer != null)
+            if (player.avatarRenderer != null)
             {
-                cp.avatarRenderer.Projection = Projection;
+                player.avatarRenderer.Projection = Projection;
             }
 
             // If the camera ends up inside a solid block, it zooms out by 0.0625 per frame, which

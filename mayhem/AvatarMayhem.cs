@@ -28,14 +28,14 @@ namespace mayhem
     }
     /// <summary>
     /// A pending request from a peer; writeResponse sends the answer and sets
-    /// RequestReponseComplete so it can be dropped. The base version writes nothing and never marks
+    /// RequestResponseComplete so it can be dropped. The base version writes nothing and never marks
     /// itself complete.
     /// </summary>
     public class Request
     {
         public RequestType requestType;
         protected NetworkGamer requester;
-        public bool RequestReponseComplete = false;
+        public bool RequestResponseComplete = false;
         public Request(RequestType requestType, NetworkGamer requester) {
             this.requestType = requestType;
             this.requester = requester;
@@ -57,7 +57,7 @@ namespace mayhem
             // Sent reliably, in order, to the requester only, so the code byte and its description
             // arrive together and intact.
             gamer.SendData(packetWriter, SendDataOptions.ReliableInOrder, requester);
-            RequestReponseComplete = true;
+            RequestResponseComplete = true;
         }
     }
 }

@@ -412,7 +412,7 @@ namespace mayhem {
 
 
         public static Microsoft.Xna.Framework.Graphics.Texture2D gameLogo;
-        public static Microsoft.Xna.Framework.Vector2 logoPostion = new Microsoft.Xna.Framework.Vector2(com.dreamwagon.axe.GameProperties.ScreenCenterPoint.X, 140);
+        public static Microsoft.Xna.Framework.Vector2 logoPosition = new Microsoft.Xna.Framework.Vector2(com.dreamwagon.axe.GameProperties.ScreenCenterPoint.X, 140);
         public static Microsoft.Xna.Framework.Vector2 logoOrigin;
 
         public static Microsoft.Xna.Framework.Graphics.Texture2D menuBG;
@@ -555,7 +555,7 @@ namespace mayhem {
             }
             spriteBatch.Begin();
             if (drawGameLogo) {
-                spriteBatch.Draw(gameLogo, logoPostion, null, Microsoft.Xna.Framework.Color.White, 0f, logoOrigin, 1f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1);
+                spriteBatch.Draw(gameLogo, logoPosition, null, Microsoft.Xna.Framework.Color.White, 0f, logoOrigin, 1f, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 1);
             }
             spriteBatch.End();
         }

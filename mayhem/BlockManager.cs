@@ -155,20 +155,20 @@ namespace mayhem
             // that CheckSafe accepts.
             if (position.Y < 56)
             {
-                bool willDestuct = false;
+                bool willDestruct = false;
                 if (!chainReact)
                 {
                     int checks = random.Next(0, 5);
                     for (int i = 0; i < checks; i++)
                     {
-                        if (blockWorld.SolidAtPoint(blockTest + Constants.adjecentOffsets[i]))
+                        if (blockWorld.SolidAtPoint(blockTest + Constants.adjacentOffsets[i]))
                         {
-                            willDestuct = true;
+                            willDestruct = true;
                             break;
                         }
                     }
                 }
-                if (!willDestuct)
+                if (!willDestruct)
                 {                    
                     Destruct(blockTest, (float)(100 + random.Next(32, 170)), blockWorld, true, byControllingPlayer);                    
                 }

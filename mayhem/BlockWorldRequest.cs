@@ -31,12 +31,12 @@ namespace mayhem
                 }
                 else
                 {
-                    RequestReponseComplete = true;
+                    RequestResponseComplete = true;
                 }
             }
             else if (requestType == RequestType.BlockWorldSync)
             {
-                RequestReponseComplete = true;
+                RequestResponseComplete = true;
             }
         }
 

@@ -34,8 +34,8 @@ namespace mayhem
         /// <param name="projection">the current projection in game-space for basic effects</param>
         public override void Draw( GameTime gameTime, Player player, Matrix view, Matrix projection )
         {
-            Matrix cf = player.bonesWorldSpace[(int)this.BoneBinding];
-            Vector3 pos = Vector3.Transform( fuseOffset, cf ); //transform the tip of the object
+            Matrix boneWorld = player.bonesWorldSpace[(int)this.BoneBinding];
+            Vector3 pos = Vector3.Transform( fuseOffset, boneWorld ); //transform the tip of the object
             // A smoke particle is added on every draw, so the fuse smokes for as long as the bomb
             // is drawn.
             ParticleSystemManager.particleSystems[ParticleSystemType.Dust].AddParticle( pos, Vector3.Zero );

@@ -37,9 +37,9 @@ namespace mayhem {
 
 			// Starts at the hand bone the energy item is bound to, so BonesToWorldSpace must have
 			// run for this player.
-			Matrix _world = player.bonesWorldSpace[(int)player.energy.BoneBinding];
+			Matrix boneWorld = player.bonesWorldSpace[(int)player.energy.BoneBinding];
 
-			Vector3 start = Vector3.Transform(Vector3.Zero, _world);
+			Vector3 start = Vector3.Transform(Vector3.Zero, boneWorld);
 
 			Position = start;
 
@@ -76,9 +76,9 @@ namespace mayhem {
 				IsCompleted = true;
 
 				// fire some more particles
-				int random_particles = random.Next(12, 50);
+				int particleCount = random.Next(12, 50);
 				
-				for (int i = 0; i < random_particles; i++) {
+				for (int i = 0; i < particleCount; i++) {
 					ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
 				}
 
@@ -100,17 +100,17 @@ namespace mayhem {
 		}
 
 		public override void Draw(GameTime gameTime, Matrix view, Matrix projection) {
-			Bomb _bomb = AvatarMayhemGame.controllingPlayer.bomb;
+			Bomb bomb = AvatarMayhemGame.controllingPlayer.bomb;
 
 			// Every bomb uses the controlling player's bomb model and scale, whoever threw it.
-			Matrix _world = Matrix.CreateScale(_bomb.Scale) * Matrix.CreateTranslation(Position);
+			Matrix world = Matrix.CreateScale(bomb.Scale) * Matrix.CreateTranslation(Position);
 
 
-			foreach (ModelMesh mesh in _bomb.model.Meshes) {
+			foreach (ModelMesh mesh in bomb.model.Meshes) {
 				foreach (BasicEffect effect in mesh.Effects) {
 					effect.EnableDefaultLighting();
 
-					effect.World = _world;
+					effect.World = world;
 
 					effect.View = view;
 					effect.Projection = projection;

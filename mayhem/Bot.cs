@@ -258,8 +258,8 @@ namespace mayhem
             Matrix leftFootMatrix = bonesWorldSpace[(int)AvatarBoneIndex.FootLeft];
             Vector3 leftFootEnd = Vector3.Transform(Vector3.Zero, leftFootMatrix);
 
-            Matrix rightForearmtMatrix = bonesWorldSpace[(int)AvatarBoneIndex.ForearmRight];
-            Vector3 rightForearmEnd = Vector3.Transform(Vector3.Zero, rightForearmtMatrix);
+            Matrix rightForearmMatrix = bonesWorldSpace[(int)AvatarBoneIndex.ForearmRight];
+            Vector3 rightForearmEnd = Vector3.Transform(Vector3.Zero, rightForearmMatrix);
 
             Matrix leftShoulderMatrix = bonesWorldSpace[(int)AvatarBoneIndex.Spine2];
             Vector3 leftShoulderEnd = Vector3.Transform(Vector3.Zero, leftShoulderMatrix);

@@ -156,17 +156,17 @@ namespace mayhem
 
             // Indexes 1, 4, 6 and 7 pick the four face neighbours (-x, +x, -z, +z) and skip the
             // diagonals.
-            adjecentOffsets[0] = surroundingGridOffsets[1];
-            adjecentOffsets[1] = surroundingGridOffsets[4];
-            adjecentOffsets[2] = surroundingGridOffsets[6];
-            adjecentOffsets[3] = surroundingGridOffsets[7];
+            adjacentOffsets[0] = surroundingGridOffsets[1];
+            adjacentOffsets[1] = surroundingGridOffsets[4];
+            adjacentOffsets[2] = surroundingGridOffsets[6];
+            adjacentOffsets[3] = surroundingGridOffsets[7];
 
             // Index 3 is the (+1, 0, -1) diagonal, so this set holds one diagonal with -x, +x and
             // -z.
-            adjecentBelowOffsets[0] = surroundingGridOffsets[1];
-            adjecentBelowOffsets[1] = surroundingGridOffsets[3];
-            adjecentBelowOffsets[2] = surroundingGridOffsets[4];
-            adjecentBelowOffsets[3] = surroundingGridOffsets[6];
+            adjacentBelowOffsets[0] = surroundingGridOffsets[1];
+            adjacentBelowOffsets[1] = surroundingGridOffsets[3];
+            adjacentBelowOffsets[2] = surroundingGridOffsets[4];
+            adjacentBelowOffsets[3] = surroundingGridOffsets[6];
 
             // Fills boundingGrid as 0-8 top, 9-17 bottom, 18-25 same level: 9 + 9 + 8 = 26 =
             // BOUNDING_BLOCK_COUNT. The arrays above must be filled first, so Init has to run
@@ -185,9 +185,9 @@ namespace mayhem
 
         public static Vector3[] surroundingGridOffsets = new Vector3[8];
 
-        public static Vector3[] adjecentOffsets = new Vector3[4];
+        public static Vector3[] adjacentOffsets = new Vector3[4];
 
-        public static Vector3[] adjecentBelowOffsets = new Vector3[4];
+        public static Vector3[] adjacentBelowOffsets = new Vector3[4];
 
         public const int BOUNDING_BLOCK_COUNT = 26;
         public static Vector3[] boundingGrid = new Vector3[BOUNDING_BLOCK_COUNT];

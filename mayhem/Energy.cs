@@ -20,8 +20,8 @@ namespace mayhem
         public override void Draw(GameTime gameTime, Player player, Matrix view, Matrix projection)
         {
             // Origin of the bone's world matrix gives the bone's position in world space.
-            Matrix world1 = player.bonesWorldSpace[(int)BoneBinding];
-            Vector3 energyPosition = Vector3.Transform(Vector3.Zero, world1);
+            Matrix boneWorld = player.bonesWorldSpace[(int)BoneBinding];
+            Vector3 energyPosition = Vector3.Transform(Vector3.Zero, boneWorld);
 
             // Emits one energy particle at the bone every draw call, so the emission rate follows
             // the frame rate.

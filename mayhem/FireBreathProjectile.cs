@@ -43,8 +43,8 @@ namespace mayhem
             gravity = 0f;
             Id = 0;
             playerRef = player;
-            Matrix ws = player.bonesWorldSpace[(int)player.energy.BoneBinding];
-            Vector3 worldPos = Vector3.Transform(Vector3.Zero, ws);
+            Matrix boneWorld = player.bonesWorldSpace[(int)player.energy.BoneBinding];
+            Vector3 worldPos = Vector3.Transform(Vector3.Zero, boneWorld);
             Position = worldPos + mouthOffset;
 
             Velocity = Vector3.Zero;
@@ -88,8 +88,8 @@ namespace mayhem
                 IsCompleted = true;
                 // Between 16 and 35 explosion particles, since the upper bound of Next is
                 // exclusive.
-                int num3 = random.Next(16, 36);
-                for (int i = 0; i < num3; i++)
+                int particleCount = random.Next(16, 36);
+                for (int i = 0; i < particleCount; i++)
                 {
                     ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
                 }
@@ -102,11 +102,11 @@ namespace mayhem
         public override void Draw(GameTime gameTime, Matrix view, Matrix projection)
         {
             // The ball reuses the controlling player's energy model at a tiny scale.
-            Energy ene = AvatarMayhemGame.controllingPlayer.energy;
+            Energy energy = AvatarMayhemGame.controllingPlayer.energy;
 
             Matrix world = Matrix.CreateScale(ballScale) * Matrix.CreateTranslation(Position);
 
-            foreach (ModelMesh mesh in ene.model.Meshes)
+            foreach (ModelMesh mesh in energy.model.Meshes)
             {
                 foreach (BasicEffect effect in mesh.Effects)
                 {

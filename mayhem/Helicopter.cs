@@ -219,8 +219,8 @@ namespace mayhem
         public void collided()
         {
             // From 0 to 10 explosion and smoke particles; zero is possible.
-            int num3 = rnd.Next(0, 11);
-            for (int i = 0; i < num3; i++)
+            int particleCount = rnd.Next(0, 11);
+            for (int i = 0; i < particleCount; i++)
             {
                 ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
                 ParticleSystemManager.particleSystems[ParticleSystemType.ExplosionSmoke].AddParticle(Position, Vector3.Zero);

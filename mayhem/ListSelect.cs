@@ -160,7 +160,7 @@ namespace mayhem
             spriteBatch.Draw(ScreenManager.screenBG, clipRectangle, null, Color.White, 0f, Vector2.Zero, SpriteEffects.None, 1f);
             // The previous scissor rectangle is saved and put back before End so later draws are
             // not clipped to this list.
-            Rectangle tmp = spriteBatch.GraphicsDevice.ScissorRectangle;
+            Rectangle savedScissorRectangle = spriteBatch.GraphicsDevice.ScissorRectangle;
             spriteBatch.GraphicsDevice.ScissorRectangle = clipRectangle;
 
             // The highlight is drawn at the top row only, because the selected item is always
@@ -183,7 +183,7 @@ namespace mayhem
                     spriteBatch.DrawString(Fonts.Orion18, items[j].SubText, position + itemPositions[i] + subTextOffset, color);
                 }
             }
-            spriteBatch.GraphicsDevice.ScissorRectangle = tmp;
+            spriteBatch.GraphicsDevice.ScissorRectangle = savedScissorRectangle;
             spriteBatch.End();
         }
     }

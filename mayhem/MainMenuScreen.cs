@@ -362,7 +362,7 @@ namespace mayhem
 
             // The game logo is drawn in both PressStart and MainMenu; only the logo state skips
             // it.
-            spriteBatch.Draw(ScreenManager.gameLogo, ScreenManager.logoPostion, null, Color.White, 0f,
+            spriteBatch.Draw(ScreenManager.gameLogo, ScreenManager.logoPosition, null, Color.White, 0f,
             ScreenManager.logoOrigin, 1, SpriteEffects.None, 1f);
 
             spriteBatch.End();

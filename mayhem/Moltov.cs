@@ -27,8 +27,8 @@ namespace mayhem
         public override void Draw(GameTime gameTime, Player player, Matrix view,
             Matrix projection)
         {
-            Matrix wBone = player.bonesWorldSpace[(int)this.BoneBinding];
-            Vector3 flameSpawnPosition = Vector3.Transform(this.bottleTipOffset, wBone);
+            Matrix boneWorld = player.bonesWorldSpace[(int)this.BoneBinding];
+            Vector3 flameSpawnPosition = Vector3.Transform(this.bottleTipOffset, boneWorld);
             // One flame particle is added per Draw call, so flame density follows the frame rate.
             // The manager must already exist, or this key lookup throws.
             ParticleSystemManager.particleSystems[ParticleSystemType.MoltovFlame].AddParticle(flameSpawnPosition, Vector3.Zero);

@@ -33,9 +33,9 @@ namespace mayhem
             arcTween.Reset();
             gravity = 0;
             Id = 2;
-            Matrix bonePosition = player.bonesWorldSpace[(int)player.energy.BoneBinding];
+            Matrix boneWorld = player.bonesWorldSpace[(int)player.energy.BoneBinding];
 
-            Vector3 effectPosition = Vector3.Transform(Vector3.Zero, bonePosition);
+            Vector3 effectPosition = Vector3.Transform(Vector3.Zero, boneWorld);
             this.Position = effectPosition;
             this.Velocity = Vector3.Zero;
 
@@ -80,8 +80,8 @@ namespace mayhem
                 }
 
                 this.IsCompleted = true;
-                int num = random.Next(24,64);
-                for (int i = 0; i < num; i++)
+                int particleCount = random.Next(24,64);
+                for (int i = 0; i < particleCount; i++)
                 {
                     ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
                 }

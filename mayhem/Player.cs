@@ -634,8 +634,8 @@ namespace mayhem
         public void stars()
         {
             // Emits between 16 and 35 star particles at the head.
-            int particlecount = random.Next ( 16, 36 );
-            for ( int i = 0; i < particlecount; i++ )
+            int particleCount = random.Next ( 16, 36 );
+            for ( int i = 0; i < particleCount; i++ )
             {
                ParticleSystemManager.particleSystems [ ParticleSystemType.Stars ].AddParticle ( HeadPosition, Vector3.Zero ); 
             }

@@ -407,7 +407,7 @@ namespace mayhem
             requestsToRemove.Clear();
             for (int i = 0; i < requests.Count; i++)
             {
-                if (requests[i].RequestReponseComplete)
+                if (requests[i].RequestResponseComplete)
                 {
                     requestsToRemove.Add(requests[i]);
                 }

@@ -267,8 +267,8 @@ namespace mayhem
 
             // The blast starts where the player's held energy bone is, not at the player's
             // position.
-            Matrix matrix = player.bonesWorldSpace[(int)player.energy.BoneBinding];
-            Vector3 energyPos = Vector3.Transform(Vector3.Zero, matrix);
+            Matrix boneWorld = player.bonesWorldSpace[(int)player.energy.BoneBinding];
+            Vector3 energyPos = Vector3.Transform(Vector3.Zero, boneWorld);
 
             this.Position = energyPos;
 
