@@ -191,7 +191,7 @@ namespace mayhem
 			} 
 			
 			//  gravity
-			Velocity.Y += -0.0043f;
+			Velocity.Y += Constants.GRAVITY;
 			if(Position.Y <= 0){
 				if(Velocity.Y < 0){
 					Velocity.Y = 0;

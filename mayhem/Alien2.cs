@@ -18,7 +18,7 @@ namespace mayhem
         /// </summary>
         public static byte[] getDescription()
         {
-            byte[] d = new byte[1021];
+            byte[] d = new byte[Constants.AVATAR_DESCRIPTION_LENGTH];
             d[0] = (byte)1;
             d[1] = (byte)0;
             d[2] = (byte)0;

@@ -17,7 +17,7 @@ namespace mayhem
         {
             // The length and every value below are data that must match exactly. Changing, adding
             // or dropping any entry changes the profile.
-            byte[] getIdentity = new byte[1021];
+            byte[] getIdentity = new byte[Constants.AVATAR_DESCRIPTION_LENGTH];
             getIdentity[0] = 1;
             getIdentity[1] = 0;
             getIdentity[2] = 0;

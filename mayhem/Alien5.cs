@@ -12,7 +12,7 @@ namespace mayhem
             // The array starts as all zeros because the runtime zeroes new arrays. The explicit
             // zero writes below therefore change nothing, but they keep every index spelled out so
             // an entry can be found and edited by its position.
-            byte[] data = new byte[1021];
+            byte[] data = new byte[Constants.AVATAR_DESCRIPTION_LENGTH];
 
             // The byte order is significant. Entries are set by absolute index, so inserting or
             // removing an assignment would shift nothing automatically, and every later index

@@ -16,7 +16,7 @@ namespace mayhem {
         public static byte[] getDescription() {
 			// Any index not assigned below keeps the C# default of zero, so leaving out a zero
 			// assignment does not change the result.
-			byte[] b = new byte[1021];
+			byte[] b = new byte[Constants.AVATAR_DESCRIPTION_LENGTH];
 			b[0] = (byte)1;
 			b[1] = (byte)0;
 			b[2] = (byte)0;

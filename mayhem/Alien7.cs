@@ -12,7 +12,7 @@ namespace mayhem
         {
             // The length 1021 is part of the format. Changing it, or moving any value to another
             // index, changes the blob that consumers receive.
-            byte[] data = new byte[1021];
+            byte[] data = new byte[Constants.AVATAR_DESCRIPTION_LENGTH];
 
             // The header bytes come first. The order of the bytes is the layout itself, so groups
             // must not be reordered or have bytes inserted.

@@ -661,7 +661,7 @@ namespace mayhem {
                             lastGamePadState[(int)player].Buttons.A != Microsoft.Xna.Framework.Input.ButtonState.Pressed ||
                          currentGamePadState[(int)player].Buttons.Back == Microsoft.Xna.Framework.Input.ButtonState.Pressed &&
                             lastGamePadState[(int)player].Buttons.Back != Microsoft.Xna.Framework.Input.ButtonState.Pressed) {
-                                com.dreamwagon.axe.AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+                                com.dreamwagon.axe.AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
                              ExitScreen();
 
                      }

@@ -130,7 +130,7 @@ namespace mayhem {
 
 				// Health above 40 is treated like zero, the same as a knockout; 40 is also the
 				// respawn health.
-				if (AvatarMayhemGame.controllingPlayer.Health <= 0 || AvatarMayhemGame.controllingPlayer.Health > 40) {
+				if (AvatarMayhemGame.controllingPlayer.Health <= 0 || AvatarMayhemGame.controllingPlayer.Health > Player.MAX_HEALTH) {
 					AvatarMayhemGame.controllingPlayer.Velocity.X = 0;
 					AvatarMayhemGame.controllingPlayer.Velocity.Z = 0;
 					
@@ -158,7 +158,7 @@ namespace mayhem {
 					// Respawn only once the faint animation has finished, at a random empty map
 					// column.
 					if (AvatarMayhemGame.controllingPlayer.uninteruptableAnimations[PlayerAnimationType.Faint].IsComplete()) {
-						AvatarMayhemGame.controllingPlayer.Health = 40;
+						AvatarMayhemGame.controllingPlayer.Health = Player.MAX_HEALTH;
 						AvatarMayhemGame.controllingPlayer.Position = randomPosition();
 						AvatarMayhemGame.controllingPlayer.ResetTweens();
 					}
@@ -306,8 +306,8 @@ namespace mayhem {
 		/// there is empty; Y is left as it was.
 		/// </summary>
 		public Vector3 randomPosition() {
-			position.X = random.Next(0, 127);
-			position.Z = random.Next(0, 127);
+			position.X = random.Next(0, Constants.WORLD_BUILD_MAX_XZ);
+			position.Z = random.Next(0, Constants.WORLD_BUILD_MAX_XZ);
 
 			BlockType block = data.blockWorld.BlockAtPoint(position);
 

@@ -30,7 +30,7 @@ namespace mayhem
         public void Build(Vector3 position, int type, TechCraftEngine.WorldEngine.World blockWorld, bool writeToNetworkIfOnline)
         {
             blockWorld.AddBlock((int)position.X, (int)position.Y, (int)position.Z, (TechCraftEngine.WorldEngine.BlockType)type);
-            com.dreamwagon.axe.AudioManager.Play(AvatarMayhemAudio.Hammer, 2);
+            com.dreamwagon.axe.AudioManager.Play(AvatarMayhemAudio.Hammer, AvatarMayhemAudio.Player);
             // random.Next has an exclusive upper bound, so this spawns 2 to 7 particles.
             int repeat = random.Next(2, 8);
             int len = Constants.Offsets.Length;
@@ -153,7 +153,7 @@ namespace mayhem
             blockTest.Z = position.Z;
             // Only positions below 56 are checked, which keeps the cascade inside the height range
             // that CheckSafe accepts.
-            if (position.Y < 56)
+            if (position.Y < Constants.WORLD_BUILD_MAX_Y)
             {
                 bool willDestruct = false;
                 if (!chainReact)
@@ -182,7 +182,7 @@ namespace mayhem
         public bool CheckSafe(Vector3 position)
         {
             bool safe = false;
-            if (position.X >= 0 && position.Y >= 0 && position.Z >= 0 && (position.X <= 127) && (position.Y <= 56) && (position.Z <= 127))
+            if (position.X >= 0 && position.Y >= 0 && position.Z >= 0 && (position.X <= Constants.WORLD_BUILD_MAX_XZ) && (position.Y <= Constants.WORLD_BUILD_MAX_Y) && (position.Z <= Constants.WORLD_BUILD_MAX_XZ))
             {
                 safe = true;
             }

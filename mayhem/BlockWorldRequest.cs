@@ -21,7 +21,7 @@ namespace mayhem
                 {
                     // Message id 5 comes first; the receiver reads it before the seed, so the
                     // order of these two writes must not change.
-                    packetWriter.Write((byte)5);
+                    packetWriter.Write(Constants.BLOCK_WORLD_SEED);
                     packetWriter.Write(AvatarMayhemGame.getInstance().WorldGenSeed);
                     // Reliable and in order, and only to the requester.
                     gamer.SendData(packetWriter, SendDataOptions.Reliable | SendDataOptions.InOrder, requester);

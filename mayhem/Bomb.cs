@@ -22,7 +22,7 @@ namespace mayhem
             this.DefaultRotation = new Vector3( 1.689f, -.769f, -1.38f );
             this.Scale = .024f;
             // Binds the bomb to bone 49, which the constructor comment names as the primary hand.
-            this.BoneBinding = ( AvatarBone )49;
+            this.BoneBinding = AvatarBone.SpecialRight;
         }
 
         /// <summary>

@@ -20,8 +20,8 @@ namespace mayhem {
 		/// <summary>
 		/// 26 entries, matching the indices of Constants.boundingGrid used in destruct.
 		/// </summary>
-		private Vector3[] destructPoints = new Vector3[26];
-		private bool[] destructFlags = new bool[26];
+		private Vector3[] destructPoints = new Vector3[Constants.BOUNDING_BLOCK_COUNT];
+		private bool[] destructFlags = new bool[Constants.BOUNDING_BLOCK_COUNT];
 
 		public BombProjectile() {
 			for (int i = 0; i < destructPoints.Length; i++) {
@@ -82,7 +82,7 @@ namespace mayhem {
 					ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
 				}
 
-				AudioManager.Play(AvatarMayhemAudio.BombExplosion, 2);
+				AudioManager.Play(AvatarMayhemAudio.BombExplosion, AvatarMayhemAudio.Player);
 
 				FlashPointCollidingWithPlayer(AvatarMayhemGame.controllingPlayer);
 
@@ -142,7 +142,7 @@ namespace mayhem {
 			// Indices 0 to 8 hold the lower layer of neighbours; at ground level they are skipped.
 			int startPoint = ((int)Position.Y == 0) ? 9 : 0; // if this point is on the ground level, don't worry about destructing the bottom part of the blocks around it (Only on ground level though)
 
-			for (int i = startPoint; i < 26; i++) {
+			for (int i = startPoint; i < Constants.BOUNDING_BLOCK_COUNT; i++) {
 				if (destructFlags[i] == true) {
 					destructPoints[i] = Position + Constants.boundingGrid[i];
 					AvatarMayhemGame.getInstance().blockManager.Destruct(destructPoints[i], random.Next(32, 90), blockWorld, false, forControllingPlayer);

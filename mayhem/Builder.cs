@@ -140,7 +140,7 @@ namespace mayhem
             // The placement cell must lie inside 0..126 on X and Z and 0..55 on Y. The upper
             // limits are exclusive, so a cell at X 127 counts as out of bounds.
             if (((int)(blockPrevious.X) >= 0) && ((int)(blockPrevious.Y) >= 0) && ((int)(blockPrevious.Z) >= 0) &&
-                ((int)(blockPrevious.X) < 127) && ((int)(blockPrevious.Y) < 56) && ((int)(blockPrevious.Z) < 127))
+                ((int)(blockPrevious.X) < Constants.WORLD_BUILD_MAX_XZ) && ((int)(blockPrevious.Y) < Constants.WORLD_BUILD_MAX_Y) && ((int)(blockPrevious.Z) < Constants.WORLD_BUILD_MAX_XZ))
             {
                 blockInBounds = true;
                 // Marks placement red when the air cell shares integer coordinates with the

@@ -105,7 +105,7 @@ namespace mayhem
         public void PlayerCountSelected(object sender, MenuEntrySelectedEventArgs e)
         {
             // Cycles the count upward and wraps after 8 back to 2, e.g. 7 → 8 → 2 → 3.
-            settings.gamerCount = (settings.gamerCount < 8) ? ++settings.gamerCount : 2;
+            settings.gamerCount = (settings.gamerCount < Constants.MAX_NETWORK_GAMERS) ? ++settings.gamerCount : Constants.MIN_NETWORK_GAMERS;
             playerCountEntry.Text = "Players: " + settings.gamerCount;
         }
 
@@ -115,7 +115,7 @@ namespace mayhem
         /// </summary>
         public void GameTypeSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
         //if game settings are city defence, change to sandbox, if sandbox chagne to cityDefense
             
             switch (AvatarMayhemGame.getInstance().sessionSettings.gameType)
@@ -140,7 +140,7 @@ namespace mayhem
         }
         public void CreateGameSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuSelect, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuSelect, AvatarMayhemAudio.Menu);
 
             // The game is created from these settings before the world thread starts.
             AvatarMayhemGame.getInstance().createGame(this,settings, onlinePlay);
@@ -157,7 +157,7 @@ namespace mayhem
         /// </summary>
         public void BackSelected(object sender, EventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuSelect, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuSelect, AvatarMayhemAudio.Menu);
             ExitScreen();
         }
 

@@ -14,7 +14,7 @@ namespace mayhem
             Scale = 0.022f;
 
             // Attaches the effect to a fixed avatar bone chosen by raw enum value.
-            BoneBinding = (AvatarBone)49;
+            BoneBinding = AvatarBone.SpecialRight;
         }
 
         public override void Draw(GameTime gameTime, Player player, Matrix view, Matrix projection)

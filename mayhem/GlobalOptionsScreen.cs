@@ -74,7 +74,7 @@ namespace mayhem
 
         public void MusicToggleSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             AvatarMayhemGame.getInstance().musicManager.AdjustVolume();
             // The label is rebuilt from Step after the adjustment, so the text shows whatever
             // value AdjustVolume leaves.
@@ -83,27 +83,27 @@ namespace mayhem
 
         public void YSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             // Toggles between 1 and -1. Any value other than 1 becomes 1.
             AvatarMayhemGame.yControl = AvatarMayhemGame.yControl == 1 ? -1 : 1;
         }
 
         public void XZSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             AvatarMayhemGame.xzControl = AvatarMayhemGame.xzControl == 1 ? -1 : 1;
         }
 
         public void ControlsSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             // The controls screen is added on top, and this screen stays beneath it.
             ScreenManager.AddScreen(ScreenConstants.screenMap[Screens.Controls]);
         }
         
         public void BackSelected(object sender, EventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             ExitScreen();
         }
 

@@ -119,7 +119,7 @@ namespace mayhem
                 if (index < items.Count - 1)
                 {
                     index++;
-                    AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+                    AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
                 }
             }
             else
@@ -127,7 +127,7 @@ namespace mayhem
                 if (index > 0)
                 {
                     index--;
-                    AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+                    AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace mayhem
 
             // 70 s. The timer restarts, so another main menu is added every 70 s while this screen
             // keeps updating.
-            if (loadingTimer > 70000)//this is a safety if the game should lock up
+            if (loadingTimer > Constants.LOADING_TIMEOUT_MILLIS)//this is a safety if the game should lock up
             {
                 loadingTimer = 0.0f;
                 AvatarMayhemGame.getInstance().screenManager.AddScreen(new MainMenuScreen());

@@ -218,7 +218,7 @@ namespace mayhem
                     // held Start from reselecting a player.
                     if (GamePad.GetState(playerIndex).Buttons.Start == ButtonState.Pressed || InputManager.IsKeyTriggered(Keys.Enter))
                     {
-                        AudioManager.Play(AvatarMayhemAudio.MenuSelect, 4);
+                        AudioManager.Play(AvatarMayhemAudio.MenuSelect, AvatarMayhemAudio.Menu);
                         if (!AvatarMayhemGame.getInstance().gamers.ContainsKey(playerIndex))
                         {
                             /** If they don't have a gamer present, then we can't do anything. Inform them. **/
@@ -252,7 +252,7 @@ namespace mayhem
 
             if (InputManager.IsActionTriggered(InputManager.Action.CursorUp) || InputManager.IsActionTriggered(InputManager.Action.CursorLeft))
             {
-                AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+                AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
                 selectedEntry--;
 
                 // Moving up from the first entry wraps to the last.
@@ -264,7 +264,7 @@ namespace mayhem
 
             if (InputManager.IsActionTriggered(InputManager.Action.CursorDown) || InputManager.IsActionTriggered(InputManager.Action.CursorRight))
             {
-                AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+                AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
                 selectedEntry++;
 
                 // Moving down from the last entry wraps to the first.
@@ -276,7 +276,7 @@ namespace mayhem
 
             if (InputManager.IsActionTriggered(InputManager.Action.Ok))
             {
-                AudioManager.Play(AvatarMayhemAudio.MenuSelect, 4);
+                AudioManager.Play(AvatarMayhemAudio.MenuSelect, AvatarMayhemAudio.Menu);
                 OnSelectEntry(selectedEntry);
             }
 

@@ -92,12 +92,12 @@ namespace mayhem
         {
             // The new seed is shown on the next Update, which reads WorldGenSeed each frame.
             AvatarMayhemGame.getInstance().randomSeed();
-            AudioManager.Play(AvatarMayhemAudio.MenuMove,4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove,AvatarMayhemAudio.Menu);
         }
 
         public void CubePackSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             cubeSelected++;
             // Wraps to the first pack after the last one. With 3 packs the index goes 0, 1, 2, 0.
             if (cubeSelected > AssetLibrary.cubeTexturePacks.Length - 1)
@@ -109,7 +109,7 @@ namespace mayhem
 
         public void ArchitectureSelected(object sender, MenuEntrySelectedEventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             architectureSelected++;
             // Same wrap as the block style: it steps through every builder and then returns to 0.
             if (architectureSelected > AssetLibrary.architectureBuilders.Length - 1)
@@ -121,19 +121,19 @@ namespace mayhem
 
         public void ScoreFragsSelected(object sender, EventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             AvatarMayhemGame.getInstance().ScoreFrags = (AvatarMayhemGame.getInstance().ScoreFrags ? false : true);
         }
 
         public void ScoreDestructionSelected(object sender, EventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             AvatarMayhemGame.getInstance().ScoreDestruction = (AvatarMayhemGame.getInstance().ScoreDestruction ? false : true);
         }
 
         public void BackSelected(object sender, EventArgs e)
         {
-            AudioManager.Play(AvatarMayhemAudio.MenuMove, 4);
+            AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
             ExitScreen();
         }
 

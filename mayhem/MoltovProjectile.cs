@@ -22,8 +22,8 @@ namespace mayhem
         public float gravity = 0;
         public static Random random = new Random();        
 
-        private Vector3[] destructPoints = new Vector3[26];
-        private bool[] destructFlags = new bool[26];
+        private Vector3[] destructPoints = new Vector3[Constants.BOUNDING_BLOCK_COUNT];
+        private bool[] destructFlags = new bool[Constants.BOUNDING_BLOCK_COUNT];
 
 
         public override void Init(GameTime gameTime, Player player)
@@ -86,7 +86,7 @@ namespace mayhem
                     ParticleSystemManager.particleSystems[ParticleSystemType.Explosion].AddParticle(Position, Vector3.Zero);
                 }
 
-                AudioManager.Play(AvatarMayhemAudio.Moltov, 2);
+                AudioManager.Play(AvatarMayhemAudio.Moltov, AvatarMayhemAudio.Player);
                 FlashPointCollidingWithPlayer(AvatarMayhemGame.controllingPlayer);
                                 
                 if (AvatarMayhemGame.getInstance().sessionSettings.gameType == GameType.CityDefense){
@@ -139,7 +139,7 @@ namespace mayhem
 
             // At ground level the first nine grid offsets are skipped, presumably those below the
             // impact point.
-            for (int i = (int)Position.Y == 0 ? 9 : 0; i < 26; i++)
+            for (int i = (int)Position.Y == 0 ? 9 : 0; i < Constants.BOUNDING_BLOCK_COUNT; i++)
             {
                 if (destructFlags[i])
                 {

@@ -230,11 +230,11 @@ namespace mayhem
                // Bar width scales with remaining fuel over the 240-pixel bar, e.g. 50 fuel of 100
                // gives a 120-pixel source width; the rectangle is reused each frame, so only Width
                // changes.
-               int sourceWidth = (int)(((JetpackFuel / MAX_JETPACK_FUEL ) * 240f ));
+               int sourceWidth = (int)(((JetpackFuel / MAX_JETPACK_FUEL ) * Hud.fuelBarWidth ));
                jetpackBarSourceRect.Width = sourceWidth;
                hudBatch.Draw(AssetLibrary.JetpackBar, Hud.jetpackBarPos + Hud.jetpackBarOffset, jetpackBarSourceRect, Color.White, 0, Hud.jetpackBarOrigin, 1f, SpriteEffects.None, 0 );
 
-               if ( Position.Y > 60f )     //Draw Altitude warning if flying too high
+               if ( Position.Y > Constants.WORLD_WARN_Y )     //Draw Altitude warning if flying too high
                {
                    warningColorTween.Update ( gameTime );
                    // The ping-pong tween is restarted when it ends so the warning keeps pulsing
@@ -334,9 +334,9 @@ namespace mayhem
                 // Without a fresh packet the remote player keeps falling by local gravity, but
                 // only while already descending and not yet at the -1.2 terminal speed; rising or
                 // resting players are left as last received.
-                if ( Math.Abs ( Velocity.Y ) > 0f && Velocity.Y > -1.2f )
+                if ( Math.Abs ( Velocity.Y ) > 0f && Velocity.Y > Constants.TERMINAL_VELOCITY )
                 {
-                    if ( Velocity.Y < 0f )  Velocity.Y -= 0.0043f;
+                    if ( Velocity.Y < 0f )  Velocity.Y += Constants.GRAVITY;
                 }
             }
             
@@ -529,20 +529,20 @@ namespace mayhem
                     // motion heading outward is zeroed.
                     if ( Velocity.X > 0f )
                     {
-                        if ( Position.X >= 160f ) { Velocity.X = 0f; }
+                        if ( Position.X >= Constants.WORLD_MAX_XZ ) { Velocity.X = 0f; }
                     }
                     else if ( Velocity.X < 0f )
                     {
-                        if ( Position.X <= -32f ) { Velocity.X = 0f; }
+                        if ( Position.X <= Constants.WORLD_MIN_XZ ) { Velocity.X = 0f; }
                     }
 
                     if ( Velocity.Z > 0f )
                     {
-                        if ( Position.Z >= 160f ) { Velocity.Z = 0f; }
+                        if ( Position.Z >= Constants.WORLD_MAX_XZ ) { Velocity.Z = 0f; }
                     }
                     else if ( Velocity.Z < 0f )
                     {
-                        if ( Position.Z <= -32f ) { Velocity.Z = 0f; }
+                        if ( Position.Z <= Constants.WORLD_MIN_XZ ) { Velocity.Z = 0f; }
                     }
                
                     currentAnimationType = PlayerAnimationType.Run;
@@ -551,7 +551,7 @@ namespace mayhem
                     if ( Velocity.Y == 0f && AvatarMayhemGame.getInstance().mayhemAudio.canPlay( RepeatableSounds.WalkingSound ) )
                     {
                         Audio audio = AvatarMayhemAudio.FootstepsQueue.GetAudio();
-                        AudioManager.Play ( audio, 2 );
+                        AudioManager.Play ( audio, AvatarMayhemAudio.Player );
                     }
                 }
                 else //will be idle
@@ -584,23 +584,23 @@ namespace mayhem
                 } /////////////CAMERA CONTROLS; 
 
                 //jetpack control
-                if ( JetpackFuel > 0 && jetpackWaitCounter > JETPACK_LOW_WAIT && Position.Y < 85f && 
+                if ( JetpackFuel > 0 && jetpackWaitCounter > JETPACK_LOW_WAIT && Position.Y < Constants.WORLD_MAX_Y && 
                      currentGamePadState.Buttons.A == ButtonState.Pressed  )
                 {
                    
                     // Each held frame burns 0.1 fuel and sets a fixed climb of 0.11; the jet needs
                     // fuel, a ceiling under 85 and more than 2100 ms since the last exhausted cue.
                     JetpackFuel -= 0.1f;
-                    Velocity.Y = 0.11f;
+                    Velocity.Y = Constants.UPWARD_SPEED;
                     isFlying = true;
                     fallingTime = 0;
                     currentAnimationType = PlayerAnimationType.Fly;
                     if ( AvatarMayhemGame.getInstance().mayhemAudio.canPlay(RepeatableSounds.JetpackSound) )
-                    AudioManager.Play ( AvatarMayhemAudio.JetpackEngine, 2 );
-                    if ( Position.Y > 60f )
+                    AudioManager.Play ( AvatarMayhemAudio.JetpackEngine, AvatarMayhemAudio.Player );
+                    if ( Position.Y > Constants.WORLD_WARN_Y )
                     {
                         if ( AvatarMayhemGame.getInstance().mayhemAudio.canPlay ( RepeatableSounds.JetpackBeep) )
-                        AudioManager.Play ( AvatarMayhemAudio.JetpackBeep, 2 );
+                        AudioManager.Play ( AvatarMayhemAudio.JetpackBeep, AvatarMayhemAudio.Player );
                     }
                                                    
                 }
@@ -611,9 +611,9 @@ namespace mayhem
                     jetpackWaitCounter += gameTime.ElapsedGameTime.Milliseconds;
                     // Near-empty fuel or the ceiling plays the exhausted cue and restarts the 2100
                     // ms wait, which also locks out the jetpack until it passes.
-                    if ( ( JetpackFuel < 2f  || Position.Y >= 85f ) && jetpackWaitCounter > JETPACK_LOW_WAIT )
+                    if ( ( JetpackFuel < 2f  || Position.Y >= Constants.WORLD_MAX_Y ) && jetpackWaitCounter > JETPACK_LOW_WAIT )
                     { 
-                        AudioManager.Play( AvatarMayhemAudio.JetpackExausted,2);
+                        AudioManager.Play( AvatarMayhemAudio.JetpackExausted,AvatarMayhemAudio.Player);
                         jetpackWaitCounter = 0f;
                     }
                     if ( JetpackFuel < MAX_JETPACK_FUEL ) { JetpackFuel += 0.07f; }
@@ -729,7 +729,7 @@ namespace mayhem
         {
             fallingTime += gameTime.ElapsedGameTime.Milliseconds;
             // Gravity adds 0.0043 downward per update until the fall speed reaches 1.2 per update.
-            if ( Velocity.Y > -1.2f ) Velocity.Y -= 0.0043f;
+            if ( Velocity.Y > Constants.TERMINAL_VELOCITY ) Velocity.Y += Constants.GRAVITY;
             
 
             HeadPosition = Position + HeadPositionOffset; //updating the players head and foot offsets
@@ -755,12 +755,12 @@ namespace mayhem
                     }
                     // A fall longer than 1500 ms breaks the block landed on; the player is hit
                     // whether they land on a block, hit their head, or reach the floor.
-                    if ( fallingTime > 1500 ) { AvatarMayhemGame.getInstance().blockManager.Destruct ( FootPosition, blockWorld, true ); }
+                    if ( fallingTime > Constants.FALL_INJURE_TIME ) { AvatarMayhemGame.getInstance().blockManager.Destruct ( FootPosition, blockWorld, true ); }
                 }
-                if ( fallingTime > 1500 )
+                if ( fallingTime > Constants.FALL_INJURE_TIME )
                 {
                     hit();
-                    AudioManager.Play ( AvatarMayhemAudio.Splat, 2 );
+                    AudioManager.Play ( AvatarMayhemAudio.Splat, AvatarMayhemAudio.Player );
                 }
                 // Any contact with ground or a block resets the fall timer, including a head bump
                 // while rising.

@@ -189,7 +189,7 @@ namespace mayhem
                 }
 
                 // Alien Ship Control
-                if (type == 12)
+                if (type == Constants.ALIEN_SYNC)
                 {
                     for (int i = 0; i < AlienManager.ships.Length; i++)
                     {
@@ -204,22 +204,22 @@ namespace mayhem
                     }
                 }
                 // Fragged someone
-                if (type == 70)
+                if (type == Constants.PLAYER_FRAGGED)
                 {
                     AvatarMayhemGame.getInstance().sandbox.notifications.AddNotification(NotifyType.FRAG, sender.Gamertag);
                 }
                 // Request Avatar
-                if (type == 9)
+                if (type == Constants.AVATAR_REQUESTED)
                 {
                     requests.Add(new AvatarRequest(RequestType.Avatar, sender));
                 }
                 // Send Player Info
-                if (type == 1)
+                if (type == Constants.AVATAR_DESC)
                 {
                     readPlayerInfo(player);
                 }
                 // Block Construction
-                if (type == 6)
+                if (type == Constants.BLOCK_WORLD_BUILD)
                 {
                     World world = AvatarMayhemGame.getInstance().sandbox.data.blockWorld;
 
@@ -237,18 +237,18 @@ namespace mayhem
                     }
                 }
                 // Score
-                if (type == 15)
+                if (type == Constants.PLAYER_SCORE)
                 {
                     player.fragScore = packetReader.ReadInt32();
                     player.destructionScore = packetReader.ReadInt32();
                 }
                 // Tally Up Points
-                if (type == 14)
+                if (type == Constants.PLAYER_HIT)
                 {
                     player.stars();
                 }
                 // Update Player Position
-                if (type == 11)
+                if (type == Constants.PLAYER_WORLD)
                 {
                     player.AvatarYaw = packetReader.ReadSingle();
                     player.Position = packetReader.ReadVector3();
@@ -292,14 +292,14 @@ namespace mayhem
                 || !player.avatarDescription.IsValid)
             {
 
-                byte[] avatarData = packetReader.ReadBytes(1021);
+                byte[] avatarData = packetReader.ReadBytes(Constants.AVATAR_DESCRIPTION_LENGTH);
 
                 player.avatarDescription = new AvatarDescription(avatarData);
                 player.avatarRenderer = new AvatarRenderer(player.avatarDescription);
             }
             else
             {
-                byte[] avatarData = packetReader.ReadBytes(1021);
+                byte[] avatarData = packetReader.ReadBytes(Constants.AVATAR_DESCRIPTION_LENGTH);
 
             }
         }
@@ -327,12 +327,12 @@ namespace mayhem
                     ReadIncomingPackets(gamer);
 
                     // Send down our player position
-                    if (posFreqCounter > 100f)
+                    if (posFreqCounter > Constants.POSITION_SEND_FREQ)
                     {
                         // Reset
                         posFreqCounter = 0;
 
-                        packetWriter.Write((byte)11);
+                        packetWriter.Write(Constants.PLAYER_WORLD);
                         packetWriter.Write(AvatarMayhemGame.controllingPlayer.AvatarYaw);
                         packetWriter.Write(AvatarMayhemGame.controllingPlayer.Position);
                         packetWriter.Write(AvatarMayhemGame.controllingPlayer.Velocity);
@@ -349,10 +349,10 @@ namespace mayhem
                         // Score Send
                         if (AvatarMayhemGame.getInstance().ScoreFrags || AvatarMayhemGame.getInstance().ScoreDestruction)
                         {
-                            if (scoreFreqCounter > 1200f)
+                            if (scoreFreqCounter > Constants.SCORE_SEND_FREQ)
                             {
                                 scoreFreqCounter = 0;
-                                packetWriter.Write((byte)15);
+                                packetWriter.Write(Constants.PLAYER_SCORE);
                                 packetWriter.Write(AvatarMayhemGame.controllingPlayer.fragScore);
                                 packetWriter.Write(AvatarMayhemGame.controllingPlayer.destructionScore);
                                 gamer.SendData(packetWriter, sendOptions);
@@ -374,7 +374,7 @@ namespace mayhem
                         // Reset Score
                         if (AvatarMayhemGame.controllingPlayer.Hit)
                         {
-                            packetWriter.Write((byte)14);
+                            packetWriter.Write(Constants.PLAYER_HIT);
                             gamer.SendData(packetWriter, sendOptions);
                         }
 
@@ -394,7 +394,7 @@ namespace mayhem
             {
                 if (session.avatarDescription == null && !session.avatarRequested)
                 {
-                    packetWriter.Write((byte)9);
+                    packetWriter.Write(Constants.AVATAR_REQUESTED);
                     gamer.SendData(packetWriter, SendDataOptions.ReliableInOrder);
                     session.avatarRequested = true;
                 }
@@ -427,9 +427,9 @@ namespace mayhem
             {
                 foreach (byte message in messages)
                 {
-                    if (message == 70)
+                    if (message == Constants.PLAYER_FRAGGED)
                     {
-                        packetWriter.Write((byte)70);
+                        packetWriter.Write(Constants.PLAYER_FRAGGED);
                         gamer.SendData(packetWriter, sendOptions);
                     }
                 }
@@ -446,8 +446,8 @@ namespace mayhem
             int blockBuildEventCount = bm.networkBlockBuildEventQueue.Count;
             if (blockBuildEventCount > 0)
             {
-                if (blockBuildEventCount > 8) blockBuildEventCount = 8;
-                packetWriter.Write((byte)6);
+                if (blockBuildEventCount > Constants.MAX_BLOCK_CHANGE_PER_PACKET) blockBuildEventCount = Constants.MAX_BLOCK_CHANGE_PER_PACKET;
+                packetWriter.Write(Constants.BLOCK_WORLD_BUILD);
                 packetWriter.Write((byte)blockBuildEventCount);
 
                 for (int i = 0; i < blockBuildEventCount; i++)
@@ -474,10 +474,10 @@ namespace mayhem
 
                 if (AvatarMayhemGame.getInstance().sessionSettings.gameType == GameType.CityDefense)
                 {
-                    if (alienSyncFreqCounter > 5000f)
+                    if (alienSyncFreqCounter > Constants.ALIEN_MGR_SYNC_FREQ)
                     {
                         alienSyncFreqCounter = 0f;
-                        packetWriter.Write((byte)12);
+                        packetWriter.Write(Constants.ALIEN_SYNC);
                         for (int i = 0; i < AlienManager.ships.Length; i++)
                         {
                             AlienShip ship = AlienManager.ships[i];

@@ -254,8 +254,8 @@ namespace mayhem
     /// </summary>
     public class EnergyBlastProjectile : Projectile
     {
-        private Vector3[] destructPoints = new Vector3[26];
-        private bool[] destructFlags = new bool[26];
+        private Vector3[] destructPoints = new Vector3[Constants.BOUNDING_BLOCK_COUNT];
+        private bool[] destructFlags = new bool[Constants.BOUNDING_BLOCK_COUNT];
 
         public static Random random = new Random();
         public const float energySpeed = 3.0f / 9.0f;
@@ -352,7 +352,7 @@ namespace mayhem
             // At ground level the first 9 grid offsets are skipped, so nothing below the ground is
             // destroyed.
             int j = (int)this.Position.Y == 0 ? 9 : 0; //(don't destruct below the ground)
-            for (int i = j; i < 26; i++) //yay for sneaky... this case allows us to make the center bomb at the position without undulation... and tends to explode better! (but also limits us to 1 bomb on the ground, which is exactly how we want it!)
+            for (int i = j; i < Constants.BOUNDING_BLOCK_COUNT; i++) //yay for sneaky... this case allows us to make the center bomb at the position without undulation... and tends to explode better! (but also limits us to 1 bomb on the ground, which is exactly how we want it!)
             {
                 if (destructFlags[i])
                 {

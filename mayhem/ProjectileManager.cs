@@ -86,8 +86,8 @@ namespace mayhem
             if (!p.IsCompleted)
             {
                 // The play area runs from 0 to 85 in Y and from -96 to 220 in X and Z.
-                if (p.Position.Y < 0 || p.Position.Y > 85f || p.Position.Z < -96f ||
-                    p.Position.X < -96f || p.Position.Z > 220f || p.Position.X > 220f)
+                if (p.Position.Y < 0 || p.Position.Y > Constants.WORLD_MAX_Y || p.Position.Z < Constants.PROJ_MIN_XZ ||
+                    p.Position.X < Constants.PROJ_MIN_XZ || p.Position.Z > Constants.PROJ_MAX_XZ || p.Position.X > Constants.PROJ_MAX_XZ)
                 {
                     p.IsCompleted = true;
                 }

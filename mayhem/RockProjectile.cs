@@ -59,7 +59,7 @@ namespace mayhem
                 {
                     ParticleSystemManager.particleSystems[ParticleSystemType.BuildingFragments].AddParticle(Position, Vector3.Zero);
                 }
-                AudioManager.Play(AvatarMayhemAudio.Rock, 2);
+                AudioManager.Play(AvatarMayhemAudio.Rock, AvatarMayhemAudio.Player);
             }
 
             // These checks still run during the frame in which the rock completes.
