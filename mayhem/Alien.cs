@@ -71,8 +71,7 @@ namespace mayhem
 			// Uninterruptable tweens advance before the throw check so a throw started this frame
 			// begins from a freshly reset tween.
 			foreach(Tween anim in uninteruptableAnimations.Values){
-				Tween current = (Tween)anim;
-				current.Update(gameTime);
+				anim.Update(gameTime);
 			}
 
 			// Only the millisecond component of ElapsedGameTime is added, so a frame longer than
@@ -141,9 +140,7 @@ namespace mayhem
 			// Any running uninterruptable animation blocks idle switching, the switch to running,
 			// and movement for this frame.
 			foreach(Tween anim in uninteruptableAnimations.Values){
-				Tween current = (Tween)anim;
-				
-				if(!current.IsComplete()){
+				if(!anim.IsComplete()){
 					readyFlag = false;
 				}
 			}
@@ -171,8 +168,8 @@ namespace mayhem
 		
 			// At yaw 0 this gives (0, -forwardSpeed) on X/Z, matching the yaw from GetRotation, so
 			// the alien moves toward its target.
-			Velocity.X = -(float)Math.Sin((double)AvatarYaw) * forwardSpeed;				
-			Velocity.Z = -(float)Math.Cos((double)AvatarYaw) * forwardSpeed;				
+			Velocity.X = -(float)Math.Sin(AvatarYaw) * forwardSpeed;				
+			Velocity.Z = -(float)Math.Cos(AvatarYaw) * forwardSpeed;				
 	
 			// prevent penetration
 			if(Vector3.Distance(Position, Constants.WORLD_CENTER) < 90){
@@ -186,7 +183,7 @@ namespace mayhem
 			}
 				
 			// Play run
-			if(Velocity.Length() > 0 && readyFlag == true){
+			if(Velocity.Length() > 0 && readyFlag){
 				currentAnimationType = PlayerAnimationType.Run;
 			} 
 			
@@ -264,7 +261,7 @@ namespace mayhem
             // move toward the target.
             Direction = source - target;
 
-            return (float)Math.Atan2((double)Direction.X, (double)Direction.Z);
+            return (float)Math.Atan2(Direction.X, Direction.Z);
         }
 	}
 }

@@ -46,8 +46,7 @@ namespace mayhem
 
             for (int i = 0; i < Constants.MAX_ENEMIES; i++)
             {
-                Alien alien = new Alien(i);
-                alienPool[i] = alien;
+                alienPool[i] = new Alien(i);
             }
 
             aliens.Clear();

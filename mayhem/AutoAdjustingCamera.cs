@@ -82,7 +82,7 @@ namespace mayhem
         {
             Player player = AvatarMayhemGame.controllingPlayer;
             Viewport viewPort = AvatarMayhemGame.getInstance().screenManager.GraphicsDevice.Viewport;
-            float aspectRatio = (float)viewPort.Width / (float)viewPort.Height;
+            float aspectRatio = (float)viewPort.Width / viewPort.Height;
             //increase camera yaw change till camera yaw is updated
             cameraYawChangeCount += gameTime.ElapsedGameTime.Milliseconds;
             // The autoYaw sign flips between +0.8 and −0.8 every 3300 ms. Resetting the counter to

@@ -131,7 +131,6 @@ namespace mayhem {
             // Keeps the title-safe left edge, width and height but fixes the top at 50 pixels.
             com.dreamwagon.axe.GameProperties.TitleSafeRect = new Microsoft.Xna.Framework.Rectangle(com.dreamwagon.axe.GameProperties.TitleSafeRect.Left, 50, com.dreamwagon.axe.GameProperties.TitleSafeRect.Width, com.dreamwagon.axe.GameProperties.TitleSafeRect.Height);
             com.dreamwagon.axe.GameHelper.SetScreenCenterPoint(GraphicsDevice);
-            Microsoft.Xna.Framework.Rectangle viewportRectangle = new Microsoft.Xna.Framework.Rectangle(0, 0, Graphics.PreferredBackBufferWidth, Graphics.PreferredBackBufferHeight);
             spriteBatch = new Microsoft.Xna.Framework.Graphics.SpriteBatch(GraphicsDevice);
 
             Fonts.LoadContent(Content);
@@ -325,8 +324,8 @@ namespace mayhem {
             getInstance().cubeTexturePack = AssetLibrary.cubeTexturePacks[textureIndex];
             getInstance().architectureBuilder = AssetLibrary.architectureBuilders[buildingIndex];
 
-            getInstance().ScoreFrags = (networkSession.SessionProperties[4].Value == 0 ? false : true);
-            getInstance().ScoreDestruction = (networkSession.SessionProperties[5].Value == 0 ? false : true);
+            getInstance().ScoreFrags = networkSession.SessionProperties[4].Value != 0;
+            getInstance().ScoreDestruction = networkSession.SessionProperties[5].Value != 0;
 
             getInstance().sessionSettings.gameType = (GameType)((byte)networkSessionProperties[0].Value);
 
@@ -488,8 +487,7 @@ namespace mayhem {
             // screen from this copy, so a screen removed mid-frame is not updated after that.
             GameScreen screen;
             foreach (GameScreen scr in screens) {
-                screen = scr;
-                screensToUpdate.Add(screen);
+                screensToUpdate.Add(scr);
             }
           
             // An inactive game window starts every screen as if another screen had focus, so none

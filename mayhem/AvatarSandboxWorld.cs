@@ -56,8 +56,6 @@ namespace mayhem {
         }
 
         protected override void LoadContent() {
-            Microsoft.Xna.Framework.Content.ContentManager content = Game.Content;
-
 			skybox = AssetLibrary.skybox;
 			skylinebox = AssetLibrary.skylinebox;
 			skylinebox.size = 40;
@@ -185,9 +183,7 @@ namespace mayhem {
 			// draw the skybox
 			RasterizerState rs = GraphicsDevice.RasterizerState;
 
-			RasterizerState rs2 = RasterizerState.CullNone;
-
-			GraphicsDevice.RasterizerState = rs2;
+			GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 			GraphicsDevice.BlendState = BlendState.AlphaBlend;
 			
 			skylineView = camera.Position;

@@ -170,7 +170,7 @@ namespace mayhem
                 }
                 if (!willDestruct)
                 {                    
-                    Destruct(blockTest, (float)(100 + random.Next(32, 170)), blockWorld, true, byControllingPlayer);                    
+                    Destruct(blockTest, 100 + random.Next(32, 170), blockWorld, true, byControllingPlayer);                    
                 }
             }
         }
@@ -181,12 +181,7 @@ namespace mayhem
         /// </summary>
         public bool CheckSafe(Vector3 position)
         {
-            bool safe = false;
-            if (position.X >= 0 && position.Y >= 0 && position.Z >= 0 && (position.X <= Constants.WORLD_BUILD_MAX_XZ) && (position.Y <= Constants.WORLD_BUILD_MAX_Y) && (position.Z <= Constants.WORLD_BUILD_MAX_XZ))
-            {
-                safe = true;
-            }
-            return safe;
+            return position.X >= 0 && position.Y >= 0 && position.Z >= 0 && (position.X <= Constants.WORLD_BUILD_MAX_XZ) && (position.Y <= Constants.WORLD_BUILD_MAX_Y) && (position.Z <= Constants.WORLD_BUILD_MAX_XZ);
         }
     }
 }

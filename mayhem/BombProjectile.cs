@@ -45,8 +45,8 @@ namespace mayhem {
 
 			Velocity = Vector3.Zero;
 
-			Velocity.X = -(float)Math.Sin((double)player.AvatarYaw) * speed;
-			Velocity.Z = -(float)Math.Cos((double)player.AvatarYaw) * speed;
+			Velocity.X = -(float)Math.Sin(player.AvatarYaw) * speed;
+			Velocity.Z = -(float)Math.Cos(player.AvatarYaw) * speed;
 		}
 
 		public override void Update(GameTime gameTime, Matrix view, Matrix projection, World blockWorld) {
@@ -123,7 +123,6 @@ namespace mayhem {
 
 		private void destruct(World blockWorld) {
 			int destructSize = random.Next(6, 21);
-			int offsetsLength = Constants.Offsets.Length;
 
 
 			// Each neighbour point has a coin-flip chance of being blown out, so craters come out
@@ -143,7 +142,7 @@ namespace mayhem {
 			int startPoint = ((int)Position.Y == 0) ? 9 : 0; // if this point is on the ground level, don't worry about destructing the bottom part of the blocks around it (Only on ground level though)
 
 			for (int i = startPoint; i < Constants.BOUNDING_BLOCK_COUNT; i++) {
-				if (destructFlags[i] == true) {
+				if (destructFlags[i]) {
 					destructPoints[i] = Position + Constants.boundingGrid[i];
 					AvatarMayhemGame.getInstance().blockManager.Destruct(destructPoints[i], random.Next(32, 90), blockWorld, false, forControllingPlayer);
 				}

@@ -120,7 +120,6 @@ namespace mayhem
                 com.dreamwagon.axe.GraphicsHelper.drawBound(gr, AvatarMayhemGame.controllingPlayer.collisionBox, basicEffect, Color.White);
                 if (AvatarMayhemGame.getInstance().sessionSettings.gameType == GameType.CityDefense)
                 {
-                    AlienManager m = AvatarMayhemGame.getInstance().sandbox.alienManager;             
                     foreach (AlienShip ship in AlienManager.ships)
                     {
                         com.dreamwagon.axe.GraphicsHelper.drawBound(gr, ship.collisionBox, basicEffect, Color.White);

@@ -91,8 +91,6 @@ namespace mayhem
         /// </summary>
         public override void LoadContent()
         {
-            ContentManager content = ScreenManager.Game.Content;
-
             for (int i = 0; i < MenuEntries.Count; i++)
             {
                 // Positions follow list order, not the counter: online entries sit at y = 260…500,

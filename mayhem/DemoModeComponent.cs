@@ -34,7 +34,6 @@ namespace mayhem
 
         protected override void LoadContent()
         {
-            ContentManager Content = Game.Content;
         }
 
         public override void Update(GameTime gameTime)

@@ -123,7 +123,6 @@ namespace mayhem
         private void destruct(World blockWorld)
         {
             int num = random.Next(6, 21);
-            int num2 = Constants.Offsets.Length;
 
             for (int i = 0; i < destructFlags.Length; i++)
             {

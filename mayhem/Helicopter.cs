@@ -74,7 +74,6 @@ namespace mayhem
                    {
                        choppers[i].isActive = false;
                        int num3 = random.Next(12, 21);
-                       int num4 = Constants.Offsets.Length;
                        choppersToRemove.Add(choppers[i]);
                    }
                }

@@ -86,7 +86,7 @@ namespace mayhem
                 AvatarMayhemGame.networkSession = NetworkSession.Join(selected.AvailableNetworkSession);
                 // Runs only if Join did not throw, so joinGame always gets a joined session
                 // together with the host's settings.
-                AvatarMayhemGame.getInstance().joinGame((MenuScreen)this, selected.AvailableNetworkSession.SessionProperties);
+                AvatarMayhemGame.getInstance().joinGame(this, selected.AvailableNetworkSession.SessionProperties);
 
             }
             catch (Exception)
@@ -96,12 +96,12 @@ namespace mayhem
                 // component is removed, then the main menu and the error are put back.
                 this.ScreenManager.RemoveAllScreens();
                 AvatarMayhemGame.getInstance().onlinePlay = false;
-                ((GameComponent)ScreenManager).Game.Components.Remove(AvatarMayhemGame.getInstance().sandbox);
+                ScreenManager.Game.Components.Remove(AvatarMayhemGame.getInstance().sandbox);
                  // The Contains checks keep the main menu and the message from being added twice.
-                 if (!this.ScreenManager.GetScreens().Contains((GameScreen)AvatarMayhemGame.getInstance().mainMenuScreen))
-                        this.ScreenManager.AddScreen((GameScreen)AvatarMayhemGame.getInstance().mainMenuScreen);
-                 if (!this.ScreenManager.GetScreens().Contains((GameScreen)messageScreen))
-                     this.ScreenManager.AddScreen((GameScreen)messageScreen);
+                 if (!this.ScreenManager.GetScreens().Contains(AvatarMayhemGame.getInstance().mainMenuScreen))
+                        this.ScreenManager.AddScreen(AvatarMayhemGame.getInstance().mainMenuScreen);
+                 if (!this.ScreenManager.GetScreens().Contains(messageScreen))
+                     this.ScreenManager.AddScreen(messageScreen);
             }
         }
 
@@ -145,7 +145,7 @@ namespace mayhem
                         // item can be joined.
                         ListItem item = new ListItem()
                         {
-                            Key = (string)session.HostGamertag,
+                            Key = session.HostGamertag,
                             AvailableNetworkSession = session,
                             Name = session.HostGamertag + "  - " + session.CurrentGamerCount + " Gamers  - " + Constants.GAME_TYPE_NAMES[gameTypeIndex],
                             SubText = AssetLibrary.cubeTexturePacks[skins].name + " - " + AssetLibrary.architectureBuilders[builders].name + " - " + scoreText + " - Ping: " + 

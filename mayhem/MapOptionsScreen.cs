@@ -122,13 +122,13 @@ namespace mayhem
         public void ScoreFragsSelected(object sender, EventArgs e)
         {
             AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
-            AvatarMayhemGame.getInstance().ScoreFrags = (AvatarMayhemGame.getInstance().ScoreFrags ? false : true);
+            AvatarMayhemGame.getInstance().ScoreFrags = !AvatarMayhemGame.getInstance().ScoreFrags;
         }
 
         public void ScoreDestructionSelected(object sender, EventArgs e)
         {
             AudioManager.Play(AvatarMayhemAudio.MenuMove, AvatarMayhemAudio.Menu);
-            AvatarMayhemGame.getInstance().ScoreDestruction = (AvatarMayhemGame.getInstance().ScoreDestruction ? false : true);
+            AvatarMayhemGame.getInstance().ScoreDestruction = !AvatarMayhemGame.getInstance().ScoreDestruction;
         }
 
         public void BackSelected(object sender, EventArgs e)

@@ -38,8 +38,8 @@ namespace mayhem
 
         public void buildBuildings(Region chunk, int posOffsetX, int posOffsetZ, int buildingWidthMaxXZ, int buildingMaxY)
         {
-            var buildingType = (BlockType)((byte)buildingTypes[r.Next(0, buildingTypes.Length)]);
-            var topperType = (BlockType)((byte)topperTypes[r.Next(0, topperTypes.Length)]);
+            var buildingType = buildingTypes[r.Next(0, buildingTypes.Length)];
+            var topperType = topperTypes[r.Next(0, topperTypes.Length)];
 
             // Random.Next excludes its upper bound, so height runs 4..buildingMaxY-1 and width and
             // depth 2..buildingWidthMaxXZ-1; with 7, widths are 2 to 6.

@@ -126,13 +126,11 @@ namespace mayhem
             int power = random.Next(6,21);
 
             
-            int numberOfOffsets = Constants.Offsets.Length;            
-
             // Each of the 26 neighbouring grid points has an even chance of being destroyed, so
             // the crater differs per throw.
             for (int i = 0; i < destructFlags.Length; i++)
             {
-                destructFlags[i] = random.Next(2) == 0 ? true : false;
+                destructFlags[i] = random.Next(2) == 0;
             }
 
             AvatarMayhemGame.getInstance().blockManager.Destruct(Position, blockWorld, forControllingPlayer);

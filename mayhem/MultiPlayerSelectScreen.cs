@@ -51,7 +51,6 @@ namespace mayhem
         /// </summary>
         public override void LoadContent()
         {
-            ContentManager content = ScreenManager.Game.Content;
             for (int i = 0; i < MenuEntries.Count; i++)
             {
                 MenuEntries[i].Position = new Vector2((int)GameProperties.ScreenCenterPoint.X-200, 200 + 60 * (i + 1));

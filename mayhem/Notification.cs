@@ -44,8 +44,8 @@ namespace mayhem
         {
             moveTween.Reset();
             alphaTween.Reset();
-            color.A = (byte)255;
-            outline.A = (byte)255;
+            color.A = 255;
+            outline.A = 255;
 
             Position.Y = startPositionY;
         }

@@ -497,7 +497,7 @@ namespace mayhem
                     i++;
                     // Cycles through the five equip states 0 to 4, wrapping back to Build.
                     if ( i > 4 ) { i = 0; }
-                    currentEquipState = ( PlayerEquipState ) (byte) i;
+                    currentEquipState = ( PlayerEquipState ) i;
                  
                 }
 
@@ -676,7 +676,7 @@ namespace mayhem
         {
             // random.Next(3) chooses among the first three animation types, which the idle
             // variants must occupy; a fragged player keeps its current animation.
-            if (!fragged) PlayAnimation ( (PlayerAnimationType) (byte) random.Next ( 3 ) );
+            if (!fragged) PlayAnimation ( (PlayerAnimationType) random.Next ( 3 ) );
         }
 
         public void PlayAnimation ( PlayerAnimationType animation )

@@ -74,7 +74,7 @@ namespace mayhem
                 AvatarMayhemGame.networkSession.SessionEnded += SessionEndedEventHandler;
 
                 // Prime Session Properties
-                AvatarMayhemGame.networkSession.SessionProperties[0] = (int)(byte)AvatarMayhemGame.getInstance().sessionSettings.gameType; // Game Type
+                AvatarMayhemGame.networkSession.SessionProperties[0] = (byte)AvatarMayhemGame.getInstance().sessionSettings.gameType; // Game Type
                 AvatarMayhemGame.networkSession.SessionProperties[1] = AvatarMayhemGame.getInstance().WorldGenSeed; // World Gen Seed
                 AvatarMayhemGame.networkSession.SessionProperties[2] = AvatarMayhemGame.getInstance().cubeTexturePack.index; // Texture Pack
                 AvatarMayhemGame.networkSession.SessionProperties[3] = AvatarMayhemGame.getInstance().architectureBuilder.index; // Architecture Builder
@@ -299,7 +299,7 @@ namespace mayhem
             }
             else
             {
-                byte[] avatarData = packetReader.ReadBytes(Constants.AVATAR_DESCRIPTION_LENGTH);
+                packetReader.ReadBytes(Constants.AVATAR_DESCRIPTION_LENGTH);
 
             }
         }

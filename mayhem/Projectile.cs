@@ -340,8 +340,6 @@ namespace mayhem
         {
             int rando = random.Next(6, 21);
 
-            int size = Constants.Offsets.Length;
-
             for (int i = 0; i < destructFlags.Length; i++)
             {
                 // About half of the 26 neighbouring points are picked at random on each blast, so

@@ -28,9 +28,8 @@ namespace mayhem
             Id = 1;
             Matrix boneWorld = player.bonesWorldSpace[(int)player.energy.BoneBinding];
             // Transforming the origin by the bone's world matrix gives the bone's world position.
-            Vector3 pos = Vector3.Transform(Vector3.Zero, boneWorld);
+            Position = Vector3.Transform(Vector3.Zero, boneWorld);
             
-            Position = pos;
             Velocity = Vector3.Zero;
             Velocity.X = (float)(-Math.Sin(player.AvatarYaw)) * speed;
             Velocity.Z = (float)(-Math.Cos(player.AvatarYaw)) * speed;            
