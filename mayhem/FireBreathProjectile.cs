@@ -29,8 +29,8 @@ namespace mayhem
         /// One slot per neighbour in Constants.boundingGrid; 26 matches the cells around a central
         /// block.
         /// </summary>
-        private Vector3[] destructPoints = new Vector3[26];
-        private bool[] destructFlags = new bool[26];
+        private Vector3[] destructPoints = new Vector3[Constants.BOUNDING_BLOCK_COUNT];
+        private bool[] destructFlags = new bool[Constants.BOUNDING_BLOCK_COUNT];
 
         //
         // Summary:
@@ -135,7 +135,7 @@ namespace mayhem
             // At ground level the first 9 grid offsets are skipped, leaving the remaining
             // neighbours.
             int j = (int)Position.Y == 0 ? 9 : 0;
-            for (; j < 26; j++)
+            for (; j < Constants.BOUNDING_BLOCK_COUNT; j++)
             {
                 if (destructFlags[j])
                 {
